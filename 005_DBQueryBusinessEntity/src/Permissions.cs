@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+
+namespace DBQuery.BusinessEntity
+{
+    /// <summary>
+    /// Holds one Permission for each PermissionType name, each starting as false.
+    /// </summary>
+    public class Permissions : System.Collections.Generic.List<Permission>
+    {
+        /*! \brief Class constructor
+         *         Initializes the type and name for each permission instance in this class.
+         ****/
+        public Permissions()
+        {
+            // GetNames returns names in enum value order, so ViewDocument is at index 0.
+            foreach (string  temp in System.Enum.GetNames(typeof(PermissionType)))
+            {
+                Permission da = new Permission();
+                da.PermissionName = temp;
+                da.Value = false;
+                this.Add(da);
+            }
+        }
+
+        /*! \property this    
+         *  \brief Finds a permission object by name.
+         *  \return A Permission object with the provided name.
+         ****/
+        public Permission this[string name]
+        {
+            get
+            {
+                Permission da = null;
+
+                foreach (Permission temp in this)
+                {
+                    if(temp.PermissionName == name)
+                    {
+                        da = temp;
+                        break;
+                    }
+                }
+
+                return da;
+            }
+        }
+    }
+}
