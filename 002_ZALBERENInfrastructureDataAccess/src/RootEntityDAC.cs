@@ -1,4 +1,3 @@
-using ZALBEREN.Infrastructure.Common.Data;
 using System.Data.SqlClient;
 using ZALBEREN.Infrastructure.BusinessEntities;
 

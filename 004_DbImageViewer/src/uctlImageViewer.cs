@@ -10,12 +10,6 @@ using System.Drawing.Drawing2D;
 
 namespace DbImageViewer
 {
-    // delegate to pass events to the form for handling
-    public delegate void AnnotationCreated(Annotation objannot, int idx);
-    public delegate void AnnotationEdited(Annotation objannot, int idx);
-    public delegate void AnnotationSelected(object sender, MouseEventArgs e, Annotation objannot, int idx);
-    public delegate void AnnotationDoubleClicked(object sender, EventArgs e, Annotation objannot, int idx);
-    public delegate void ZoomRegionDrawn();
 
     public class uctlImageViewer : UserControl
     {
