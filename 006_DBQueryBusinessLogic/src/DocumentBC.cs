@@ -36,7 +36,7 @@ namespace DBQuery.BusinessLogic
 		{ 
 			// A nonzero result marks the row as deleted, and the row is then returned as null
 			// instead of a document.
-			int results = _documentDac.GetRowsDeleted(docTypeHandle, docIndex, numDocumentSearch); 
+			int results = _documentDac.GetRowsDeleted(docTypeHandle, numDocumentSearch, docIndex); 
 			
 			if (results != 0) 
 			{ 
@@ -317,6 +317,7 @@ namespace DBQuery.BusinessLogic
 			// Replaces any earlier query state, so the window always starts again from the first
 			// matched row.
 			docType.DocumentsQuery = new Documents();
+			_docStart = 0;
             
 			int matchedDocument = _documentDac.GetNumSearchRows(_server, docType.SearchHandle); 
 
