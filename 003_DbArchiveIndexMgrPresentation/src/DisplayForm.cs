@@ -132,8 +132,8 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         private void SetPermissions()
         {
-            tbm.Tools[TOOL_EDITTAG].SharedProps.Enabled = _selectedDocumentType.GetPermissionValue(PermissionType.Modify);
-            tbm.Tools[TOOL_MOVE].SharedProps.Enabled = _selectedDocumentType.GetPermissionValue(PermissionType.Move);
+            tbm.Tools[TOOL_EDITTAG].SharedProps.Enabled = _selectedDocumentType.GetPermissionValue(PermissionType.ModifyEntry);
+            tbm.Tools[TOOL_MOVE].SharedProps.Enabled = _selectedDocumentType.GetPermissionValue(PermissionType.DeleteEntry);
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace DbArchiveIndexMgr.Presentation
                         row["Position"] = document.FieldValues[i].Position;//This doesn't ever change
                         row["FieldName"] = document.FieldValues[i].FieldName;//This doesn't ever change
                         int _fieldtype = SelectedDocumentType.Fields[i].FieldType;
-                        if (_fieldtype.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                        if (_fieldtype.Equals((int)FieldTypes.FT_DATE))
                         {
                             row["Value"] = ConvertDateToCurrentCulture(document.FieldValues[i].Value + string.Empty);
                         }
@@ -222,7 +222,7 @@ namespace DbArchiveIndexMgr.Presentation
                         string _tagfieldname = WorkingDocumentType.Fields[i].FieldName;
                         string _tagvalue = GetValueFromFieldName(_tagfieldname);
                         int _fieldtype = WorkingDocumentType.Fields[i].FieldType;
-                        if (_fieldtype.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                        if (_fieldtype.Equals((int)FieldTypes.FT_DATE))
                         {
                             _tagvalue = ConvertDateToCurrentCulture(_tagvalue);
                         }
@@ -269,7 +269,7 @@ namespace DbArchiveIndexMgr.Presentation
                                 //Set field's display name
                                 _tagvalues["FieldDisplayName"] = SelectedDocumentType.Fields[i].FieldDisplayName;
                                 int _fieldtype = SelectedDocumentType.Fields[i].FieldType;
-                                if (_fieldtype.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                                if (_fieldtype.Equals((int)FieldTypes.FT_DATE))
                                 {
                                     _tagvalues["Value"] = ConvertDateToCurrentCulture(document.FieldValues[i].Value + string.Empty);
                                 }
@@ -292,7 +292,7 @@ namespace DbArchiveIndexMgr.Presentation
                                 DataRow _tagvalues = table.NewRow();
                                 //Set field's display name
                                 _tagvalues["FieldDisplayName"] = SelectedDocumentType.Fields[i].FieldDisplayName;
-                                if (SelectedDocumentType.Fields[i].FieldType.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                                if (SelectedDocumentType.Fields[i].FieldType.Equals((int)FieldTypes.FT_DATE))
                                 {
                                     _tagvalues["Value"] = ConvertDateToCurrentCulture(document.FieldValues[i].Value + string.Empty);
                                 }
@@ -651,7 +651,7 @@ namespace DbArchiveIndexMgr.Presentation
                         string _value = string.Empty;
                         // Dates are converted back to the server's day/month/year text. Other
                         // types are normalised by GetCorrectValue using the lower-case type name.
-                        if (gvwValue.Rows[j].Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                        if (gvwValue.Rows[j].Cells["FieldType"].Value.Equals((int)FieldTypes.FT_DATE))
                         {
                             _value = ConvertDateToServerCulture(gvwValue.Rows[j].Cells["Value"].Text);
                         }
@@ -772,7 +772,7 @@ namespace DbArchiveIndexMgr.Presentation
             // and grid editing are gated here by the Create permission.
             if (SelectedDocumentType.DocumentTypeName.Equals(WorkingDocumentType.DocumentTypeName))
             {
-                tbm.Tools[TOOL_SAVE].SharedProps.Enabled = WorkingDocumentType.GetPermissionValue(PermissionType.Create);
+                tbm.Tools[TOOL_SAVE].SharedProps.Enabled = WorkingDocumentType.GetPermissionValue(PermissionType.AddDocumentEntry);
                 SetEitGrid(tbm.Tools[TOOL_SAVE].SharedProps.Enabled);
             }
             _status = STATUS.Copy;
@@ -812,10 +812,10 @@ namespace DbArchiveIndexMgr.Presentation
                 }
             }
             DisplayGrid();
-            // The target type must allow Create. A move also needs Move permission on the
-            // document's current type; a copy does not.
-            bool save = WorkingDocumentType.GetPermissionValue(PermissionType.Create);
-            bool move = SelectedDocumentType.GetPermissionValue(PermissionType.Move);
+            // The target type must allow adding entries. A move also needs delete permission on
+            // the document's current type (it deletes the entry there); a copy does not.
+            bool save = WorkingDocumentType.GetPermissionValue(PermissionType.AddDocumentEntry);
+            bool move = SelectedDocumentType.GetPermissionValue(PermissionType.DeleteEntry);
             if (_status == STATUS.Move)
             {
                 save = save && move;
@@ -999,59 +999,59 @@ namespace DbArchiveIndexMgr.Presentation
                 bool IsUnmatchedTags = Convert.ToBoolean(row.Cells["IsUnmatchedTags"].Value);
                 if (!IsUnmatchedTags)
                 {
-                    if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_UNKNOWN))
+                    if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_UNKNOWN))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "UNKNOWN", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INTEGER))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INTEGER))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "INTEGER", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INT32))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INT32))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "INT32", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INT16))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INT16))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "INT16", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INT8))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INT8))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "INT8", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_BYTE))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_BYTE))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "BYTE", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_WORD))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_WORD))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "WORD", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_DWORD))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_DWORD))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "DWORD", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_FLOATING_POINT))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_FLOATING_POINT))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "FLOATING_POINT", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_STRING))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_STRING))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "STRING", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_DATE))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "DATE", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_TIME))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_TIME))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "TIME", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_BLOB))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_BLOB))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "BLOB", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
-                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_CURRENCY))
+                    else if (row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_CURRENCY))
                     {
                         row.Cells["FieldDisplayName"].ToolTipText = string.Format("{0}:{1}({2})", row.Cells["FieldName"].Value + string.Empty, "CURRENCY", row.Cells["FieldMaxLen"].Value + string.Empty);
                     }
@@ -1069,59 +1069,59 @@ namespace DbArchiveIndexMgr.Presentation
         {
             // Callers lower-case the result before passing it to GetCorrectValue. Any type not
             // listed here gives an empty string.
-            if (objValue.Equals((int)FieldTypes.FIELD_TYPE_UNKNOWN))
+            if (objValue.Equals((int)FieldTypes.FT_UNKNOWN))
             {
                 return "UNKNOWN";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_INTEGER))
+            else if (objValue.Equals((int)FieldTypes.FT_INTEGER))
             {
                 return "INTEGER";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_INT32))
+            else if (objValue.Equals((int)FieldTypes.FT_INT32))
             {
                 return "INT32";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_INT16))
+            else if (objValue.Equals((int)FieldTypes.FT_INT16))
             {
                 return "INT16";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_INT8))
+            else if (objValue.Equals((int)FieldTypes.FT_INT8))
             {
                 return "INT8";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_BYTE))
+            else if (objValue.Equals((int)FieldTypes.FT_BYTE))
             {
                 return "BYTE";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_WORD))
+            else if (objValue.Equals((int)FieldTypes.FT_WORD))
             {
                 return "WORD";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_DWORD))
+            else if (objValue.Equals((int)FieldTypes.FT_DWORD))
             {
                 return "DWORD";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_FLOATING_POINT))
+            else if (objValue.Equals((int)FieldTypes.FT_FLOATING_POINT))
             {
                 return "FLOATING_POINT";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_STRING))
+            else if (objValue.Equals((int)FieldTypes.FT_STRING))
             {
                 return "STRING";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+            else if (objValue.Equals((int)FieldTypes.FT_DATE))
             {
                 return "DATE";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_TIME))
+            else if (objValue.Equals((int)FieldTypes.FT_TIME))
             {
                 return "TIME";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_BLOB))
+            else if (objValue.Equals((int)FieldTypes.FT_BLOB))
             {
                 return "BLOB";
             }
-            else if (objValue.Equals((int)FieldTypes.FIELD_TYPE_CURRENCY))
+            else if (objValue.Equals((int)FieldTypes.FT_CURRENCY))
             {
                 return "CURRENCY";
             }
@@ -1200,7 +1200,7 @@ namespace DbArchiveIndexMgr.Presentation
                 if (!IsUnmatchedTags)
                 {
                     tagname = gvwValue.Rows[i].Cells["FieldName"].Value + string.Empty;
-                    if (gvwValue.Rows[i].Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+                    if (gvwValue.Rows[i].Cells["FieldType"].Value.Equals((int)FieldTypes.FT_DATE))
                     {
                         tagvalue = ConvertDateToServerCulture(gvwValue.Rows[i].Cells["Value"].Text);
                     }
@@ -1311,17 +1311,17 @@ namespace DbArchiveIndexMgr.Presentation
             // floating-point, integer and string rows set column-level editors, so the last row
             // initialised decides those for the whole column.
             EditorWithMask editor = new EditorWithMask();
-            if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_DATE))
+            if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_DATE))
             {
 
                 e.Row.Cells[1].EditorControl = cboDate;
             }
-            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_TIME))
+            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_TIME))
             {
 
                 e.Row.Cells[1].EditorControl = cboTime;
             }
-            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_CURRENCY))
+            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_CURRENCY))
             {
 
                 e.Row.Cells[1].Column.EditorControl = txtCurrency;
@@ -1329,16 +1329,16 @@ namespace DbArchiveIndexMgr.Presentation
                 editor.ExpectedType = typeof(decimal);
                 e.Row.Cells[1].Column.Editor = editor;
             }
-            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_FLOATING_POINT))
+            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_FLOATING_POINT))
             {
                 e.Row.Cells[1].Column.EditorControl = txtFloatingPoint;
                 e.Row.Cells[1].Style = ColumnStyle.Double;
                 e.Row.Cells[1].Column.MaskDisplayMode = Infragistics.Win.UltraWinMaskedEdit.MaskMode.IncludeLiterals;
             }
-            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INTEGER)
-                    || e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INT32)
-                    || e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INT16)
-                    || e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FIELD_TYPE_INT8))
+            else if (e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INTEGER)
+                    || e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INT32)
+                    || e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INT16)
+                    || e.Row.Cells["FieldType"].Value.Equals((int)FieldTypes.FT_INT8))
             {
                 e.Row.Cells[1].Column.EditorControl = txtFloatingPoint;
                 e.Row.Cells[1].Style = ColumnStyle.Integer;

@@ -5,7 +5,6 @@ using BusinessEntity = DBQuery.BusinessEntity;
 using BusinessLogic = DBQuery.BusinessLogic;
 using ZALBEREN.Infrastructure.Common.Exceptions;
 using ZALBEREN.Infrastructure.Common.MessageBoxEx;
-using ZALBEREN.Infrastructure.Common.UserPreference;
 using Infragistics.Win.UltraWinGrid;
 using ZALBEREN.CustomControls;
 using ZALBEREN.Globalization;
