@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using DBQuery.BusinessEntity;
@@ -24,14 +23,6 @@ namespace DbArchiveIndexMgr.Tests
         private readonly DocumentTypeBC _typeBC = new DocumentTypeBC();
         private int _server;
         private Session _session;
-
-        static BusinessLayerTests()
-        {
-            // The runner's -noappdomain leaves this App.config unread; the DACFactory child it
-            // names is then registered here.
-            if (ConfigurationManager.AppSettings["DACFactory"] == null)
-                DACFactory.Instance.Register(new DataAccessFactory());
-        }
 
         public BusinessLayerTests()
         {
