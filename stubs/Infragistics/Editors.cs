@@ -51,9 +51,8 @@ namespace Infragistics.Win.UltraWinEditors
     /// DataSource (ValueMember/DisplayMember), whose list items are the items' ListObject.
     /// ValueChanged is raised only when the selection changes.
     /// </summary>
-    public class UltraComboEditor : Control, ISupportInitialize
+    public class UltraComboEditor : ComboBox, ISupportInitialize
     {
-        private readonly ComboBox _box = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
         private object _dataSource;
         private string _valueMember, _displayMember;
         private int _lastIndex = -1;
@@ -61,41 +60,34 @@ namespace Infragistics.Win.UltraWinEditors
 
         public UltraComboEditor()
         {
+            base.DropDownStyle = ComboBoxStyle.DropDownList;
             Items = new ValueListItemsCollection(FillBox);
-            _box.SelectedIndexChanged += (s, e) => Selected();
-            Controls.Add(_box);
         }
 
-        public ValueListItemsCollection Items { get; private set; }
-        public DropDownStyle DropDownStyle { get; set; }
+        public new ValueListItemsCollection Items { get; private set; }
+        public new DropDownStyle DropDownStyle { get; set; }
 
         public event EventHandler ValueChanged;
 
-        public ValueListItem SelectedItem
+        public new ValueListItem SelectedItem
         {
-            get { return _box.SelectedItem as ValueListItem; }
-            set { _box.SelectedItem = value; }
+            get { return base.SelectedItem as ValueListItem; }
+            set { base.SelectedItem = value; }
         }
 
-        public int SelectedIndex
-        {
-            get { return _box.SelectedIndex; }
-            set { _box.SelectedIndex = value; }
-        }
-
-        public object DataSource
+        public new object DataSource
         {
             get { return _dataSource; }
             set { _dataSource = value; Bind(); }
         }
 
-        public string ValueMember
+        public new string ValueMember
         {
             get { return _valueMember; }
             set { _valueMember = value; Bind(); }
         }
 
-        public string DisplayMember
+        public new string DisplayMember
         {
             get { return _displayMember; }
             set { _displayMember = value; Bind(); }
@@ -109,10 +101,14 @@ namespace Infragistics.Win.UltraWinEditors
         {
         }
 
-        protected override void OnGotFocus(EventArgs e)
+        protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            base.OnGotFocus(e);
-            _box.Focus();
+            base.OnSelectedIndexChanged(e);
+            if (!_filling && SelectedIndex != _lastIndex)
+            {
+                _lastIndex = SelectedIndex;
+                ValueChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         private void Bind()
@@ -134,34 +130,25 @@ namespace Infragistics.Win.UltraWinEditors
             return property != null ? property.GetValue(item) : item;
         }
 
+        /// <summary>Shows the items, keeping the selected one when it is still there.</summary>
         private void FillBox()
         {
             if (_filling)
             {
                 return;
             }
-            object selected = _box.SelectedItem;
-            _box.BeginUpdate();
-            _box.Items.Clear();
+            object selected = base.SelectedItem;
+            _filling = true;
+            BeginUpdate();
+            base.Items.Clear();
             foreach (ValueListItem item in Items)
             {
-                _box.Items.Add(item);
+                base.Items.Add(item);
             }
-            _box.EndUpdate();
-            if (selected != null && _box.Items.Contains(selected))
-            {
-                _box.SelectedItem = selected;
-            }
-            Selected();
-        }
-
-        private void Selected()
-        {
-            if (_box.SelectedIndex != _lastIndex)
-            {
-                _lastIndex = _box.SelectedIndex;
-                ValueChanged?.Invoke(this, EventArgs.Empty);
-            }
+            EndUpdate();
+            base.SelectedItem = selected != null && base.Items.Contains(selected) ? selected : null;
+            _filling = false;
+            OnSelectedIndexChanged(EventArgs.Empty);
         }
     }
 }
@@ -225,6 +212,7 @@ namespace Infragistics.Win.UltraWinStatusBar
 
         public StatusPanelsCollection Panels { get; private set; }
         public DefaultableBoolean SizeGripVisible { get; set; }
+        protected override Size DefaultSize => new Size(200, 23);
 
         protected override void OnPaint(PaintEventArgs e)
         {

@@ -55,9 +55,6 @@ namespace Infragistics.Win.UltraWinGrid
             _view.CellValueNeeded += View_CellValueNeeded;
             _view.CellValuePushed += View_CellValuePushed;
             _view.CellFormatting += View_CellFormatting;
-            _view.CellToolTipTextNeeded += View_CellToolTipTextNeeded;
-            _view.CellErrorTextNeeded += View_CellErrorTextNeeded;
-            _view.RowErrorTextNeeded += View_RowErrorTextNeeded;
             _view.CellClick += View_CellClick;
             _view.CellDoubleClick += View_CellDoubleClick;
             _view.CurrentCellChanged += View_CurrentCellChanged;
@@ -578,15 +575,21 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 return;
             }
-            DataGridViewColumn view = column != null && column.View != null && column.View.Visible ? column.View
-                : _view.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+            DataGridViewColumn view = column != null && column.View != null && column.View.Visible ? column.View : null;
+            foreach (DataGridViewColumn candidate in _view.Columns)
+            {
+                if (view == null || (column == null && candidate.Visible && candidate.DisplayIndex < view.DisplayIndex))
+                {
+                    view = candidate.Visible ? candidate : view;
+                }
+            }
             if (view != null)
             {
                 _view.CurrentCell = _view[view.Index, index];
             }
         }
 
-        /// <summary>Key handling ahead of the view: key action mappings, F2, and Enter/Escape outside edit mode.</summary>
+        /// <summary>Key handling ahead of the view: key action mappings, F2, Escape in edit mode, Enter/Escape outside it.</summary>
         internal bool ProcessGridKey(Keys keyData)
         {
             UltraGridState state = _view.IsCurrentCellInEditMode ? UltraGridState.InEdit : 0;
@@ -602,12 +605,15 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 return PerformAction(UltraGridAction.EnterEditMode, false, false);
             }
-            if (state == 0 && (keyData == Keys.Enter || keyData == Keys.Escape))
+            if (state != 0 && keyData == Keys.Escape)
             {
-                OnKeyPress(new KeyPressEventArgs(keyData == Keys.Enter ? '\r' : (char)27));
+                _view.CancelEdit();
+                _view.EndEdit();
+                BeforeExitEditMode?.Invoke(this, new BeforeExitEditModeEventArgs());
                 return true;
             }
-            return false;
+            // Enter and Escape stay where they are; the grid's KeyPress still reports them.
+            return state == 0 && (keyData == Keys.Enter || keyData == Keys.Escape);
         }
 
         internal void ViewKeyPress(KeyPressEventArgs e)
@@ -660,6 +666,23 @@ namespace Infragistics.Win.UltraWinGrid
                 e.CellStyle.BackColor = SystemColors.Info;
                 return;
             }
+            // Tooltips and data errors are carried to the view cell as it is drawn.
+            DataGridViewRow viewRow = _view.Rows[e.RowIndex];
+            IDataErrorInfo info = ErrorInfo(cell.Row);
+            string error = info != null ? info[cell.Column.Key] ?? string.Empty : string.Empty;
+            if (viewRow.Cells[e.ColumnIndex].ErrorText != error)
+            {
+                viewRow.Cells[e.ColumnIndex].ErrorText = error;
+            }
+            string rowError = info != null ? info.Error ?? string.Empty : string.Empty;
+            if (viewRow.ErrorText != rowError)
+            {
+                viewRow.ErrorText = rowError;
+            }
+            if (viewRow.Cells[e.ColumnIndex].ToolTipText != (cell.ToolTipText ?? string.Empty))
+            {
+                viewRow.Cells[e.ColumnIndex].ToolTipText = cell.ToolTipText ?? string.Empty;
+            }
             if (!cell.Row.Appearance.BackColor.IsEmpty)
             {
                 e.CellStyle.BackColor = cell.Row.Appearance.BackColor;
@@ -676,38 +699,10 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
-        private void View_CellToolTipTextNeeded(object sender, DataGridViewCellToolTipTextNeededEventArgs e)
+        /// <summary>The bound item's data errors, when the layout shows them.</summary>
+        private IDataErrorInfo ErrorInfo(UltraGridRow row)
         {
-            UltraGridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
-            if (cell != null && !string.IsNullOrEmpty(cell.ToolTipText))
-            {
-                e.ToolTipText = cell.ToolTipText;
-            }
-        }
-
-        private IDataErrorInfo ErrorInfo(int rowIndex)
-        {
-            UltraGridRow row = RowAt(rowIndex);
-            return row != null && Setting(o => o.SupportDataErrorInfo) == SupportDataErrorInfo.RowsAndCells
-                ? row.ListObject as IDataErrorInfo : null;
-        }
-
-        private void View_CellErrorTextNeeded(object sender, DataGridViewCellErrorTextNeededEventArgs e)
-        {
-            IDataErrorInfo info = ErrorInfo(e.RowIndex);
-            if (info != null && e.ColumnIndex >= 0)
-            {
-                e.ErrorText = info[((UltraGridColumn)_view.Columns[e.ColumnIndex].Tag).Key];
-            }
-        }
-
-        private void View_RowErrorTextNeeded(object sender, DataGridViewRowErrorTextNeededEventArgs e)
-        {
-            IDataErrorInfo info = ErrorInfo(e.RowIndex);
-            if (info != null)
-            {
-                e.ErrorText = info.Error;
-            }
+            return Setting(o => o.SupportDataErrorInfo) == SupportDataErrorInfo.RowsAndCells ? row.ListObject as IDataErrorInfo : null;
         }
 
         private void View_CellClick(object sender, DataGridViewCellEventArgs e)
@@ -832,9 +827,17 @@ namespace Infragistics.Win.UltraWinGrid
                 DoubleBuffered = true;
             }
 
-            protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+            /// <summary>Keys while the view itself has focus (not editing).</summary>
+            protected override bool ProcessDataGridViewKey(KeyEventArgs e)
             {
-                return _grid.ProcessGridKey(keyData) || base.ProcessCmdKey(ref msg, keyData);
+                return (!IsCurrentCellInEditMode && _grid.ProcessGridKey(e.KeyData)) || base.ProcessDataGridViewKey(e);
+            }
+
+            /// <summary>Keys reaching the cell editor.</summary>
+            protected override bool ProcessKeyPreview(ref Message m)
+            {
+                return ((m.Msg == 0x100 || m.Msg == 0x104) && IsCurrentCellInEditMode && _grid.ProcessGridKey((Keys)(int)m.WParam | ModifierKeys))
+                    || base.ProcessKeyPreview(ref m);
             }
 
             protected override void OnKeyPress(KeyPressEventArgs e)

@@ -23,6 +23,7 @@ namespace Infragistics.Win.UltraWinToolbars
     public class UltraToolbarsManager : Component, ISupportInitialize
     {
         internal readonly List<UltraToolbarsDockArea> DockAreas = new List<UltraToolbarsDockArea>();
+        private ShortcutFilter _filter;
 
         public UltraToolbarsManager(IContainer container)
         {
@@ -83,6 +84,26 @@ namespace Infragistics.Win.UltraWinToolbars
             {
                 host.Height = height;
             }
+            if (_filter == null && Tools.List.Exists(t => t.SharedProps.Shortcut != Shortcut.None))
+            {
+                _filter = new ShortcutFilter(this);
+                Application.AddMessageFilter(_filter);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_filter != null)
+            {
+                Application.RemoveMessageFilter(_filter);
+                _filter = null;
+            }
+            base.Dispose(disposing);
+        }
+
+        internal void OnToolClick(ToolBase tool)
+        {
+            ToolClick?.Invoke(this, new ToolClickEventArgs(tool));
         }
 
         /// <summary>One shown instance of a tool; the root tool of the same key gives its settings.</summary>
@@ -110,8 +131,9 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             else
             {
-                item = inMenu ? new ToolStripMenuItem { ShortcutKeys = (Keys)props.Shortcut } : (ToolStripItem)new ToolStripButton();
-                item.Click += (s, e) => ToolClick?.Invoke(this, new ToolClickEventArgs(root));
+                item = inMenu ? new ToolStripMenuItem { ShortcutKeyDisplayString = props.Shortcut == Shortcut.None ? null
+                    : new KeysConverter().ConvertToString((Keys)props.Shortcut) } : (ToolStripItem)new ToolStripButton();
+                item.Click += (s, e) => OnToolClick(root);
             }
             item.Text = props.Caption ?? root.Key;
             item.Image = onMenuBar ? null : image;
@@ -126,6 +148,38 @@ namespace Infragistics.Win.UltraWinToolbars
             item.Visible = props.Visible;
             props.Items.Add(item);
             return item;
+        }
+    }
+
+    /// <summary>Raises ToolClick for a key pressed in the manager's form that is an enabled tool's shortcut.</summary>
+    internal sealed class ShortcutFilter : IMessageFilter
+    {
+        private readonly UltraToolbarsManager _manager;
+
+        public ShortcutFilter(UltraToolbarsManager manager)
+        {
+            _manager = manager;
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            if (m.Msg != 0x100 && m.Msg != 0x104)
+            {
+                return false;
+            }
+            Control target = Control.FromChildHandle(m.HWnd);
+            if (target == null || target.FindForm() != _manager.DockWithinContainer)
+            {
+                return false;
+            }
+            Keys keys = (Keys)(int)m.WParam | Control.ModifierKeys;
+            ToolBase tool = _manager.Tools.List.Find(t => t.SharedProps.Shortcut != Shortcut.None && (Keys)t.SharedProps.Shortcut == keys);
+            if (tool == null || !tool.SharedProps.Enabled)
+            {
+                return false;
+            }
+            _manager.OnToolClick(tool);
+            return true;
         }
     }
 
