@@ -1,3 +1,4 @@
+using SyriRia = V1Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
