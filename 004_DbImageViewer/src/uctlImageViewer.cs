@@ -256,6 +256,7 @@ namespace DbImageViewer
         {
             this.picViewer1.Visible = bvisible;
             SetScrollbarsVisibility(bvisible);
+            SizeControls();
             
         }
         private void SetScrollbarsVisibility(bool bvisible)
@@ -295,8 +296,6 @@ namespace DbImageViewer
             else
                 height = this.ClientRectangle.Height;
 
-            if (height > 0)
-                this.picViewer1.Height = height;
 
             int width=0;
             if ((this.vScrollBar1.Visible) && (m_scrollbarsvisible))
@@ -304,8 +303,8 @@ namespace DbImageViewer
             else
                 width = this.ClientRectangle.Width;
 
-            if (width > 0)
-                this.picViewer1.Width = width;
+            if (width > 0 && height > 0)
+                this.picViewer1.Size = new Size(width, height);
   
         }
         /// <summary>
@@ -658,7 +657,7 @@ namespace DbImageViewer
                 }
                 else
                 {
-
+                    m_annotations.DeselectAnnotations();
                     // In EDITONLY a press on empty space starts no band, so nothing is created or
                     // zoomed on release.
                     if (m_bandingmode == BandingEnums.ADDEDIT)
@@ -1552,7 +1551,7 @@ namespace DbImageViewer
 
 
             objannot.Text = v;
-
+            picViewer1.Invalidate();
             // invoke
             try
             {
@@ -3232,9 +3231,7 @@ namespace DbImageViewer
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList1.Images.SetKeyName(0, "zoom1.ico");
             // 
             // txtEntry
             // 
