@@ -69,6 +69,8 @@ namespace DbQuery
                 string error = string.Empty;
                 if (_viewer.OpenImage(fileName, ref error))
                 {
+                    // Asking for the first page makes RefreshImage load and show it.
+                    _viewer.PageIdx = 0;
                     _viewer.RefreshImage();
                 }
             }
@@ -82,7 +84,9 @@ namespace DbQuery
         {
             DocumentBC documentBC = new DocumentBC(server);
             int blobType = documentBC.GetBlobType(blobId);
-            string folder = GlobalUtil.GetLocalBlobCacheDir(blobId) + "\\";
+            // The archive client and the viewer open the files natively, so the cache path gets
+            // this system's separator.
+            string folder = (GlobalUtil.GetLocalBlobCacheDir(blobId) + "\\").Replace('\\', Path.DirectorySeparatorChar);
             string fileName;
             int returnCode;
 
