@@ -136,6 +136,7 @@ namespace DbLoginLib
         /// Asks for user name and password again: 1 when cancelled or the same user signs in
         /// again, 0 with a message when they are wrong, 2 when another user is signed in (then in
         /// that user's start-up environment), -1 with a message without a service connection.
+        /// A sign-in sets token to a new session number; the stand-in has no timeout to give.
         /// </summary>
         public int DbLIManualInterventionLogon(string user, IWin32Window owner, ref int token, ref int timeout, ref string message)
         {
