@@ -73,8 +73,9 @@ namespace V1Common
             folder = Path.GetFullPath(folder);
             // Connections to one folder share its archive, so each sees the others' changes.
             Connection open = _handles.Values.OfType<Connection>().FirstOrDefault(c => c.Archive.Folder == folder);
-            _current = new Connection { Archive = open != null ? open.Archive : Archive.Load(folder) };
-            return NewHandle(_current);
+            Connection connection = new Connection { Archive = open != null ? open.Archive : Archive.Load(folder) };
+            _current = _current != null && _current.User != null ? _current : connection;
+            return NewHandle(connection);
         }
 
         public static void DbCSDisconnect(int server)
@@ -138,6 +139,18 @@ namespace V1Common
             connection.User = user;
             _current = connection;
             return NewHandle(user);
+        }
+
+        /// <summary>
+        /// Logs the connection on as the user of an existing session token (a second connection
+        /// of the same session); returns a token as DbCSSIDLogon does.
+        /// </summary>
+        public static int DbCSTokenLogon(int server, int token, ref int failReason)
+        {
+            Connection current = _current;
+            int result = Logon(Get<Connection>(server), Get<ArchiveUser>(token), token == 0, ref failReason);
+            _current = current;
+            return result;
         }
 
         public static int DbCSLogoff(int server)
