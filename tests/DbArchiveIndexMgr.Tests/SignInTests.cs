@@ -1,11 +1,12 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using DbArchiveIndexMgr.Presentation;
-using DBQuery.BusinessEntity;
-using DBQuery.Common;
+using DbLoginLib;
 using Infragistics.Win.UltraWinStatusBar;
-using Microsoft.Win32;
 using V1Common;
 using Xunit;
 using ZALBEREN.Globalization;
@@ -13,95 +14,132 @@ using ZALBEREN.Globalization;
 namespace DbArchiveIndexMgr.Tests
 {
     /// <summary>
-    /// Sign-in through the DbLogin settings, the archive server of the environment, form
-    /// placement and the language switch, as the program's own code runs them.
+    /// The main window's sign-in commands (environment, language) and its placement, as the
+    /// program runs them with the DbLogin stand-in's settings.
     /// </summary>
     public class SignInTests
     {
-        private const string DbLoginKey = @"HKEY_LOCAL_MACHINE\Software\Version One\DbLogin";
         private const string PlacementKey = @"HKEY_CURRENT_USER\Software\Example Vendor\DbArchiveIndexManager\DocumentTypeForm";
 
         public SignInTests()
         {
-            ConstantData.DbQueryRegistryPath = Registry.CurrentUser.CreateSubKey(@"Software\DbArchiveIndexMgr.Tests\SignIn");
+            ProgramHarness.Install();
         }
 
         /// <summary>
-        /// Opens the protected language switch of the main window.
+        /// Clicks the main window's menu or toolbar item with this caption.
         /// </summary>
-        private class MainWindow : DocumentTypeForm
+        private static void Click(Control parent, string caption)
         {
-            public void SwitchLanguage(string cultureName)
-            {
-                ChangeLanguage(cultureName);
-            }
+            ToolStripItem item = Controls<ToolStrip>(parent).SelectMany(s => Items(s.Items)).First(i => i.Text == caption);
+            item.PerformClick();
+        }
 
-            public string StatusText
+        private static IEnumerable<ToolStripItem> Items(ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items)
             {
-                get { return ((UltraStatusBar)Controls.Find("sbMain", true)[0]).Panels[1].Text; }
+                ToolStripDropDownItem drop = item as ToolStripDropDownItem;
+                foreach (ToolStripItem inner in drop == null || !drop.HasDropDownItems ? new[] { item } : Items(drop.DropDownItems).ToArray())
+                {
+                    yield return inner;
+                }
             }
         }
 
-        [Fact]
-        public void SignInFindsTheArchiveServerOfTheStartupEnvironment()
+        private static IEnumerable<T> Controls<T>(Control parent) where T : Control
         {
-            RegEdit.SaveSetting(DbLoginKey, "ServerName", "localhost");
-            RegEdit.SaveSetting(DbLoginKey, "ServerPort", "1500");
-            Assert.True(DbQueryViewHelper.DbLIAuthenticationProcess());
+            foreach (Control control in parent.Controls)
+            {
+                if (control is T)
+                {
+                    yield return (T)control;
+                }
+                foreach (T inner in Controls<T>(control))
+                {
+                    yield return inner;
+                }
+            }
+        }
 
-            Server server = new Server();
-            Assert.True(DbQueryViewHelper.GetServerDetails(ref server));
-            Assert.Equal("Production", DbQueryViewHelper.m_dblilogon.GetCurEvn());
-            Assert.Equal("localhost", server.ServerName);
-            Assert.Equal(1543, server.ServerPort);
+        /// <summary>
+        /// Picks the item in the sign-in dialog's list and presses OK.
+        /// </summary>
+        private static void Pick(Form dialog, string item)
+        {
+            Controls<ComboBox>(dialog).First().SelectedItem = item;
+            ((Button)dialog.AcceptButton).PerformClick();
+        }
+
+        private static string Status(DocumentTypeForm main, int panel)
+        {
+            return ProgramHarness.Field<UltraStatusBar>(main, "sbMain").Panels[panel].Text;
         }
 
         [Fact]
-        public void MainWindowPlacementIsSavedAndRestored()
+        public void ChangeEnvironmentConnectsToTheArchiveServerOfTheNewEnvironment()
         {
-            using (DocumentTypeForm form = new DocumentTypeForm())
+            CultureInfo original = Thread.CurrentThread.CurrentUICulture;
+            string environment = null, current = null;
+            int port = 0;
+            ProgramHarness.DialogShown = dialog => { if (dialog is frmChangeEnvironment) Pick(dialog, "Test"); };
+            ProgramHarness.Start(new string[0], main =>
             {
-                form.Show();
-                form.Bounds = new Rectangle(40, 50, 520, 410);
-                form.Close();
-            }
-            Assert.Equal(520, RegEdit.GetSetting(PlacementKey, "Width", 0));
-
-            using (DocumentTypeForm form = new DocumentTypeForm())
-            {
-                form.Show();
-                Assert.Equal(new Rectangle(40, 50, 520, 410), form.Bounds);
-                form.Close();
-            }
+                Assert.Equal(1543, DbQueryViewHelper._serverPort);
+                Click(main, "Change Environment");
+                environment = Status(main, 0);
+                current = DbQueryViewHelper.m_dblilogon.GetCurEvn();
+                port = DbQueryViewHelper._serverPort;
+                UIFactory.Instance.ApplyCulture(original);
+                MessageFactory.Instance.ApplyCulture(original);
+            });
+            Assert.Equal("Test", environment);
+            Assert.Equal("Test", current);
+            Assert.Equal(1544, port);
+            Assert.Empty(ProgramHarness.Messages);
         }
 
         [Fact]
         public void ChangeLanguageSwitchesMessagesAndControlTexts()
         {
-            CultureInfo original = Thread.CurrentThread.CurrentUICulture;
-            try
+            string german = null, germanButton = null, english = null, englishButton = null;
+            ProgramHarness.DialogShown = dialog => { if (dialog is frmChangeLanguage) Pick(dialog, german == null ? "de-DE" : "en-GB"); };
+            ProgramHarness.Start(new string[0], main =>
             {
-                using (MainWindow form = new MainWindow())
+                Click(main, "Change Language");
+                german = Status(main, 1);
+                germanButton = main.Controls.Find("btnQuery", true)[0].Text;
+                Click(main, "Change Language");
+                english = Status(main, 1);
+                englishButton = main.Controls.Find("btnQuery", true)[0].Text;
+            });
+            Assert.Equal("Neue Sprache - Deutsch", german);
+            Assert.Equal("&Abfrage", germanButton);
+            Assert.Equal("New language - English", english);
+            Assert.Equal("&Query", englishButton);
+        }
+
+        [Fact]
+        public void MainWindowPlacementIsSavedAndRestored()
+        {
+            Rectangle restored = Rectangle.Empty;
+            ProgramHarness.OnUiThread(() =>
+            {
+                using (DocumentTypeForm form = new DocumentTypeForm())
                 {
                     form.Show();
-                    Assert.Equal("No change", form.StatusText);
-                    Assert.Equal("&Query", form.Controls.Find("btnQuery", true)[0].Text);
-
-                    form.SwitchLanguage("de-DE");
-                    Assert.Equal("Neue Sprache - Deutsch", form.StatusText);
-                    Assert.Equal("&Abfrage", form.Controls.Find("btnQuery", true)[0].Text);
-
-                    form.SwitchLanguage("en-GB");
-                    Assert.Equal("New language - English", form.StatusText);
-                    Assert.Equal("&Query", form.Controls.Find("btnQuery", true)[0].Text);
+                    form.Bounds = new Rectangle(40, 50, 520, 410);
                     form.Close();
                 }
-            }
-            finally
-            {
-                UIFactory.Instance.ApplyCulture(original);
-                MessageFactory.Instance.ApplyCulture(original);
-            }
+                using (DocumentTypeForm form = new DocumentTypeForm())
+                {
+                    form.Show();
+                    restored = form.Bounds;
+                    form.Close();
+                }
+            });
+            Assert.Equal(520, RegEdit.GetSetting(PlacementKey, "Width", 0));
+            Assert.Equal(new Rectangle(40, 50, 520, 410), restored);
         }
     }
 }
