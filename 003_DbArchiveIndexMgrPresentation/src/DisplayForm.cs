@@ -723,7 +723,7 @@ namespace DbArchiveIndexMgr.Presentation
                     if (result == 0)
                     {
                         //Borra el documento que se movió
-                        DbQueryViewHelper.DeleteSearchRow(SelectedDocumentType.SearchHandle, SelectedDocumentType.DocumentsQuery.IndexOf(SelectedDocument));
+                        DbQueryViewHelper.DeleteSearchRow(SelectedDocumentType.SearchHandle, SelectedDocumentType.DocumentsQuery.IndexOf(SelectedDocument) + _DOC_START);
                         retrieveForm.RetrieveDialogSearchData();
                         retrieveForm.ProcessSearchFoundResults(DbQueryViewHelper._hServer);
                         MessageBoxEx.ShowInformationMessage(MessageFactory.GetString("MoveDocument"));
