@@ -377,6 +377,7 @@ namespace DbImageViewer
             m_filename = filename;
             m_updatefilerequest = false;
             m_updateimagerequest = false;
+            SetControlsVisibility(true);
 
          
             
@@ -2866,7 +2867,7 @@ namespace DbImageViewer
 
             // Both edges move by the same delta, so the viewport size and the scale stay
             // unchanged.
-            int delta = e.NewValue - e.OldValue;
+            int delta = e.NewValue - m_printervprttop;
             m_printervprttop = m_printervprttop + delta;
             m_printervprtbottom = m_printervprtbottom + delta;
 
@@ -2877,7 +2878,7 @@ namespace DbImageViewer
 
             NoteEntryDeActivate();
 
-            int delta = e.NewValue - e.OldValue;
+            int delta = e.NewValue - m_printervprtleft;
             m_printervprtleft = m_printervprtleft + delta;
             m_printervprtright = m_printervprtright + delta;
 
