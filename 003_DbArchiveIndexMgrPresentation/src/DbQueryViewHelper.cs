@@ -366,13 +366,16 @@ namespace DbArchiveIndexMgr.Presentation
                     {
                         return;
                     }
+                    serverName = _serverInfo.ServerName;
+                    serverPort = _serverInfo.ServerPort;
                 }
                 else
                 {
                     _serverInfo = _serverBC.GetDefaultServer();
-                    _serverName = _serverInfo.ServerName;
-                    _serverPort = _serverInfo.ServerPort;
                 }
+                // The server and port of -S/-O, else of the default server.
+                _serverName = serverName;
+                _serverPort = serverPort;
 
                 //A cu User needs to be autenticated before being sent to DBQuery:
                 if (!string.IsNullOrEmpty(cmdLineArgs["-U"]))
@@ -1466,11 +1469,15 @@ namespace DbArchiveIndexMgr.Presentation
 
         private static void GetQueryParametersSingle(CommandLineArgs args, ref string docTypeName, ref string fieldName, ref string queryString)
         {
-            
+            DBQuery.BusinessEntity.Server serverInfo;
+            args.ExtractParamsFromCmd(out serverInfo, out docTypeName, out fieldName, out queryString);
         }
 
         private static void TotalDbQueryFunctionality()
         {
+            // Started with arguments, the main form is created only now.
+            if (documentForm == null || documentForm.IsDisposed)
+                documentForm = new DocumentTypeForm();
             documentForm.Session = _session;
             documentForm.ServerConnection = _hServer;
             documentForm.Reload();
@@ -1478,7 +1485,14 @@ namespace DbArchiveIndexMgr.Presentation
             // The login service session ends when the UI thread exits. Application.Run blocks
             // until the main form closes.
             Application.ThreadExit += new EventHandler(Application_ThreadExit);
+            // In polling mode a connected instance takes requests through its slot while it runs.
+            Timer poll = _hServer != 0 && SystemUtil.GetSettingBool("DbQueryInst", "RunAsBackgroundProcess", true) ? RegisterInstanceSlot() : null;
             Application.Run(documentForm);
+            if (poll != null)
+            {
+                poll.Dispose();
+                _serverBC.DeleteSlotFromReg(new InstanceSlots(SystemUtil.GetSettingString(ConstantData.DBQUERY_INST, ConstantData.INSTANCE_SLOTS, "-")), _slotSession);
+            }
         }
 
         private static void Application_ThreadExit(object sender, EventArgs e)
@@ -1721,8 +1735,24 @@ namespace DbArchiveIndexMgr.Presentation
             }
         }
 
+        /// <summary>
+        /// Opens the search screen of the named type; false (after DocumentTypeNotFound) when the
+        /// session has no such type.
+        /// </summary>
         private static bool DocTypeQueryFunctionality(int _hServer, string docTypeName)
         {
+            DocumentType docType = _session.DocumentTypes[docTypeName];
+            if (docType == null)
+            {
+                MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("DocumentTypeNotFound") + " " + docTypeName);
+                return false;
+            }
+            _documentTypeBC.BuildDocumentType(_hServer, ref docType);
+            retrieveForm = new ArchiveRetrieveForm();
+            retrieveForm.m_runningEvn = m_dblilogon.GetCurEvn();
+            retrieveForm.DocumentType = docType;
+            retrieveForm.Text = string.Format(MessageFactory.GetString("Find_From_Document_Type"), docType.DocumentTypeDisplay);
+            retrieveForm.ShowDialog();
             return true;
         }
 
@@ -1857,11 +1887,62 @@ namespace DbArchiveIndexMgr.Presentation
             }
         }
 
+        /// <summary>
+        /// Starts a new instance of this program (under the same runtime host, if any) and returns
+        /// its slot once it has registered it; "" when it does not within 30 seconds.
+        /// </summary>
         private static string LoadDbQueryInstance(string slogRegName,DBQuery.BusinessEntity.Server serverInfo, string oldSlotRegName)
         {                        
-            string fieldName = string.Empty;
+            string host = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+            System.Diagnostics.ProcessStartInfo start = host == Application.ExecutablePath
+                ? new System.Diagnostics.ProcessStartInfo(host) : new System.Diagnostics.ProcessStartInfo(host, "\"" + Application.ExecutablePath + "\"");
+            start.UseShellExecute = false;
+            System.Diagnostics.Process instance = System.Diagnostics.Process.Start(start);
+            for (int wait = 0; wait < 300 && string.IsNullOrEmpty(slogRegName) && !instance.HasExited; wait++)
+            {
+                System.Threading.Thread.Sleep(100);
+                slogRegName = _serverBC.InstanceSlotOf(instance.Id);
+            }
+            return slogRegName;
+        }
 
-            return fieldName;
+        /// <summary>
+        /// Registers this instance (server, account, process id) in the first free slot and polls
+        /// the slot for requests on the main window's thread.
+        /// </summary>
+        private static Timer RegisterInstanceSlot()
+        {
+            string slotString;
+            new InstanceSlots(SystemUtil.GetSettingString(ConstantData.DBQUERY_INST, ConstantData.INSTANCE_SLOTS, "-")).AllocateSlot(out _slotSession, out slotString);
+            SystemUtil.SaveSetting(ConstantData.DBQUERY_INST, ConstantData.INSTANCE_SLOTS, "-" + slotString);
+            SystemUtil.SaveSetting(_slotSession, ConstantData.SERVERNAME, Server.ServerName);
+            SystemUtil.SaveSetting(_slotSession, ConstantData.SERVERPORT, Server.ServerPort);
+            SystemUtil.SaveSetting(_slotSession, ConstantData.USER_NAME, Server.UserName ?? "");
+            SystemUtil.SaveSetting(_slotSession, ConstantData.DBQUERY_PROG_ID, System.Diagnostics.Process.GetCurrentProcess().Id);
+            Timer poll = new Timer { Interval = 200 };
+            poll.Tick += PollInstanceSlot;
+            poll.Start();
+            return poll;
+        }
+
+        /// <summary>
+        /// Runs the request sent to this instance's slot once this tick has returned (the timer
+        /// does not tick again inside its own handler). While a request runs, a new one is only
+        /// answered and left pending, so its sender finds this instance busy.
+        /// </summary>
+        private static void PollInstanceSlot(object sender, EventArgs e)
+        {
+            string request = SystemUtil.GetSettingString(_slotSession, "Request", "");
+            if (request.Length == 0)
+                return;
+            if (_queryInProcess)
+            {
+                SystemUtil.SaveSetting(_slotSession, "MsgReceived", true);
+                return;
+            }
+            SystemUtil.DeleteSetting(_slotSession, "Request", false);
+            _queryInProcess = true;
+            documentForm.BeginInvoke(new Action<string>(PerformDbQueryOperation), long.Parse(request).ToString("X"));
         }
 
         public static void PerformDbQueryOperation(string dbQueryProgId)
@@ -1912,6 +1993,10 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 TagQueryFunctionality(_hServer, docTypeName, fieldNames, fieldOPs, fieldValues);
             }
+            else if (!string.IsNullOrEmpty(docTypeName))
+            {
+                DocTypeQueryFunctionality(_hServer, docTypeName);
+            }
 
             _queryInProcess = false;
             SystemUtil.SaveSetting(_slotSession, "QueryInProcess", false);            
@@ -1957,9 +2042,13 @@ namespace DbArchiveIndexMgr.Presentation
             } while (!string.IsNullOrEmpty(name));
         }
 
+        /// <summary>
+        /// A request is run by the slot poll on this instance's own UI thread, so this instance
+        /// is answering it.
+        /// </summary>
         private static bool ProcessNotResponding()
         {
-            return true;
+            return false;
         }
 
         /// <summary>

@@ -94,6 +94,11 @@ namespace DBQuery.BusinessLogic
 			return _dac.GetDbQueryProgID(out progId, regSection);
 		}
 
+		public string InstanceSlotOf(int dbQueryProgID)
+		{
+			return _dac.InstanceSlotOf(dbQueryProgID);
+		}
+
 		public int GetDirectDate(DateTime date)
 		{
             return _dac.GetDirectDate(date);
@@ -267,14 +272,15 @@ namespace DBQuery.BusinessLogic
 		}
         
 		/// <summary>
-		/// The last character of the slot's registry name is its slot key. The slot list is saved
-		/// before the slot's own registry section is deleted.
+		/// The last character of the slot's registry name (DbQueryInst\slot<x>) is its slot key. The
+		/// slot list (one leading character, then the letters in use, as InstanceSlots reads it) is
+		/// saved before the slot's own registry section is deleted.
 		/// </summary>
 		public void DeleteSlotFromReg(InstanceSlots slots, string oldSlotRegName)
 		{
 			 string slotRegString = slots.DeleteSlot(StringHelper.Right(oldSlotRegName, 1));
-			 SystemUtil.SaveSetting("DbQueryInst", "InstanceSlots", slotRegString);
-			 SystemUtil.DeleteSetting("DbQueryInst", oldSlotRegName, true); 
+			 SystemUtil.SaveSetting("DbQueryInst", "InstanceSlots", "-" + slotRegString);
+			 SystemUtil.DeleteSetting("DbQueryInst", oldSlotRegName.Substring(oldSlotRegName.LastIndexOf('\\') + 1), true); 
 		}
         
 		public int ShellExecute(int handle, string operation, string file, int para, string directory, int cmd)

@@ -111,10 +111,27 @@ namespace DBQuery.DataAccess
                 string section = ConstantData.DBQUERY_INST + "\\slot" + slot;
                 if (SystemUtil.GetSettingString(section, ConstantData.SERVERNAME, null) == server.ServerName
                     && SystemUtil.GetSettingString(section, ConstantData.SERVERPORT, null) == server.ServerPort.ToString()
-                    && SystemUtil.GetSettingString(section, ConstantData.USER_NAME, "") == (server.UserName ?? ""))
+                    && SystemUtil.GetSettingString(section, ConstantData.USER_NAME, "") == (server.UserName ?? "")
+                    && IsRunning(section))
                     return section;
             }
             return "";
+        }
+
+        /// <summary>
+        /// Whether the process named by the slot's program id still runs (a slot left by an
+        /// instance that ended without freeing it does not count).
+        /// </summary>
+        private static bool IsRunning(string section)
+        {
+            try
+            {
+                return !Process.GetProcessById(SystemUtil.GetSettingString(section, ConstantData.DBQUERY_PROG_ID, "0").ToInt32()).HasExited;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
 
         public bool GetDbQueryProgID(out int progId, string regSection)
@@ -125,35 +142,67 @@ namespace DBQuery.DataAccess
         }
 
         /// <summary>
-        /// Names the operation the instance in the slot is busy with ("" if idle).
+        /// Names the operation the instance in the slot is busy with when it left the request sent
+        /// to it pending (the request is then withdrawn); "" when it took the request or is idle.
         /// </summary>
         public string TargetInstanceBusy(string slotRegName)
         {
-            return InProcessFlags.FirstOrDefault(flag => SystemUtil.GetSettingBool(slotRegName, flag, false)) ?? "";
+            string busy = InProcessFlags.FirstOrDefault(flag => SystemUtil.GetSettingBool(slotRegName, flag, false)) ?? "";
+            string request = SystemUtil.GetSettingString(slotRegName, "Request", "");
+            if (busy.Length == 0 || request.Length == 0)
+                return "";
+            SystemUtil.DeleteSetting(slotRegName, "Request", false);
+            SystemUtil.DeleteSetting(slotRegName, long.Parse(request).ToString("X"), true);
+            return busy;
         }
 
         /// <summary>
-        /// Hands the request number to the instance with this program id by writing it to its
-        /// slot ("Request"); 1 when an instance has the id, 0 otherwise.
+        /// The slot section of the instance with this program id, "" if none.
         /// </summary>
-        public int SendMessageDbQ(int dbQueryProgID, long uniqueNo)
+        public string InstanceSlotOf(int dbQueryProgID)
         {
             string slots = SystemUtil.GetSettingString(ConstantData.DBQUERY_INST, ConstantData.INSTANCE_SLOTS, "");
             foreach (char slot in slots.Skip(1))
             {
                 string section = ConstantData.DBQUERY_INST + "\\slot" + slot;
                 if (SystemUtil.GetSettingString(section, ConstantData.DBQUERY_PROG_ID, "") == dbQueryProgID.ToString())
-                {
-                    SystemUtil.SaveSetting(section, "Request", uniqueNo);
-                    return 1;
-                }
+                    return section;
             }
+            return "";
+        }
+
+        /// <summary>
+        /// Hands the request number to the instance with this program id and waits, at most 5
+        /// seconds, for its answer (MsgReceived); 1 when it answered, 0 otherwise (the request is
+        /// then withdrawn).
+        /// </summary>
+        public int SendMessageDbQ(int dbQueryProgID, long uniqueNo)
+        {
+            string section = InstanceSlotOf(dbQueryProgID);
+            if (PostMessage(dbQueryProgID, uniqueNo) == 0)
+                return 0;
+            for (int wait = 0; wait < 50; wait++)
+            {
+                System.Threading.Thread.Sleep(100);
+                if (SystemUtil.GetSettingBool(section, "MsgReceived", false))
+                    return 1;
+            }
+            SystemUtil.DeleteSetting(section, "Request", false);
+            SystemUtil.DeleteSetting(section, uniqueNo.ToString("X"), true);
             return 0;
         }
 
+        /// <summary>
+        /// Hands the request number to the instance with this program id by writing it to its
+        /// slot ("Request"), without waiting; 1 when an instance has the id, 0 otherwise.
+        /// </summary>
         public int PostMessage(int dbQueryProgID, long uniqueNo)
         {
-            return SendMessageDbQ(dbQueryProgID, uniqueNo);
+            string section = InstanceSlotOf(dbQueryProgID);
+            if (section.Length == 0)
+                return 0;
+            SystemUtil.SaveSetting(section, "Request", uniqueNo);
+            return 1;
         }
 
         /// <summary>
