@@ -62,6 +62,7 @@ namespace DbImageViewer.Example
             events.IntegralHeight = false;
             viewer.Dock = DockStyle.Fill;
             viewer.MultiPage = true;
+            // Highlight lets "Hot track" light up a new annotation under the mouse.
             viewer.AnnotationCreated += delegate(Annotation a, int i) { a.Highlight = true; Log("Created", a, i); };
             viewer.AnnotationEdited += delegate(Annotation a, int i) { Log("Edited", a, i); };
             viewer.AnnotationDeleted += delegate(Annotation a, int i) { Log("Deleted", a, i); };
