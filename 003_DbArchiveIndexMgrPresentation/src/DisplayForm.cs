@@ -313,6 +313,8 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                 }
             }
+            // The rows as built are the original values; HasChange looks for modified rows.
+            table.AcceptChanges();
             return table;
         }
 
@@ -1260,7 +1262,8 @@ namespace DbArchiveIndexMgr.Presentation
                     {
                         // Text is the editor's current content and Value is the bound data, so
                         // this also detects edits not yet committed to the row.
-                        if (!row.Cells["Value"].Text.Equals(row.Cells["Value"].Value + string.Empty))
+                        if (!row.Cells["Value"].Text.Equals(row.Cells["Value"].Value + string.Empty)
+                            || ((DataRowView)row.ListObject).Row.RowState == DataRowState.Modified)
                         {
                             return true;
                         }

@@ -271,17 +271,22 @@ namespace DbArchiveIndexMgr.Tests
                 Assert.Empty(ProgramHarness.Messages);
                 Assert.True(Enabled(view, "btnEditTag"));
                 Click(view, "tbm", "btnEditTag");
+                Type(view, 3, "5.00");
                 Type(view, 4, "PAID");
                 ProgramHarness.Answer = DialogResult.No;
                 Click(view, "tbm", "btnCancel");
-                Assert.Equal("PAID", Column(view, "Value")[4]);
+                Assert.Equal("5.00 PAID", string.Join(" ", Column(view, "Value").Skip(3)));
                 Assert.True(Enabled(view, "btnSave"));
                 ProgramHarness.Answer = DialogResult.Yes;
                 Click(view, "tbm", "btnCancel");
-                Assert.Equal("OPEN", Column(view, "Value")[4]);
+                Assert.Equal("999.00 OPEN", string.Join(" ", Column(view, "Value").Skip(3)));
+                Click(view, "tbm", "btnEditTag");
+                Type(view, 3, "5.00");
+                Click(view, "tbm", "btnCancel");
+                Assert.Equal("999.00", Column(view, "Value")[3]);
                 Assert.False(Enabled(view, "btnSave") || Enabled(view, "btnCancel"));
             });
-            Assert.Equal(new[] { MessageFactory.GetString("WarningCancel"), MessageFactory.GetString("WarningCancel") }, ProgramHarness.Messages);
+            Assert.Equal(Enumerable.Repeat(MessageFactory.GetString("WarningCancel"), 3), ProgramHarness.Messages);
             Assert.Equal("OPEN", (string)Entries("INVOICES").Single(e => (string)e.Element("INVOICE_NO") == "10005").Element("STATUS"));
         }
 
