@@ -644,7 +644,7 @@ namespace DbArchiveIndexMgr.Presentation
 
                 if (i < fieldIndex)
                 {
-                    if (!_workingDocumentType.Fields[i].IsHidden)
+                    if (!_workingDocumentType.Fields[i].IsHidden && _workingDocumentType.Fields[i].FieldName != "FTS")
                     {
                         panel.Anchor = AnchorStyles.Top | AnchorStyles.Left;
                         gbc.OriginX = index_x;
@@ -778,6 +778,7 @@ namespace DbArchiveIndexMgr.Presentation
                             this._workingDocumentType.Fields[fieldDisplay.FieldName].ToQuery = true;
                             this._workingDocumentType.Fields[fieldDisplay.FieldName].QueryType = 0;
                             this._workingDocumentType.Fields[fieldDisplay.FieldName].Query = panel.SearchValue;
+                            this._workingDocumentType.FTSField = this._workingDocumentType.Fields[fieldDisplay.FieldName];
                         }
                         else
                         {
@@ -844,6 +845,8 @@ namespace DbArchiveIndexMgr.Presentation
 
                         if (AutoDisplay)
                         {
+                            // The viewer refreshes this screen after a save.
+                            DbQueryViewHelper.retrieveForm = this;
                             DbQueryViewHelper.ViewSelectedDocument(DbQueryViewHelper._hServer, _workingDocumentType, _workingDocumentType.DocumentsQuery[0]); 
                         }
                     }
@@ -909,6 +912,8 @@ namespace DbArchiveIndexMgr.Presentation
             _workingDocumentType.DocumentsQuery.CurrentRangeStart = 0;
             _workingDocumentType.DocumentsQuery.CurrentRangeEnd = 0;
             _workingDocumentType.DocumentsQuery.DocumentMatched = 0;
+            _selectedDocument = null;
+            SetActiveRowInfo();
 
             dsArchive.Band.Columns.Clear();
         }
@@ -928,7 +933,7 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 if (!field.IsHidden && field.FieldName != "FTS")
                 {
-                    dsArchive.Band.Columns.Add(field.FieldName);
+                    dsArchive.Band.Columns.Add(field.FieldName).DataType = DbQueryViewHelper.MapFieldToType(field.FieldType);
 
                     // A grid column can already exist, for example from a loaded layout. In that
                     // case only its caption is refreshed, so the saved layout is kept.
@@ -1149,6 +1154,10 @@ namespace DbArchiveIndexMgr.Presentation
 
         private void ViewSelectedDocument()
         {
+            if (_selectedDocument == null)
+            {
+                return;
+            }
             DisplayForm displayForm = new DisplayForm();
 
             displayForm.SelectedDocument = _selectedDocument;

@@ -23,7 +23,7 @@ namespace DbArchiveIndexMgr.Presentation
         public delegate void FindNext(string findText, bool isMatchWholeWord, bool isMatchCase);
 
         //forms
-        private static ArchiveRetrieveForm retrieveForm = new ArchiveRetrieveForm();
+        internal static ArchiveRetrieveForm retrieveForm = new ArchiveRetrieveForm();
         private static DocumentTypeForm documentForm;
         
         //BLs
@@ -1053,6 +1053,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         private static void OpenTextAnalysingViewer(DocumentType selectedDocType, Document selectedDoc, int blobType)
         {
+            OpenOtherViewerWithDocument(_hServer, selectedDoc, blobType);
         }
 
         public static bool ProcessImageContainer(int blobType, int hBlob)
@@ -1062,6 +1063,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         public static void OpenImageViewerWithDocument(int server, DocumentType selectedDocType, Document selectedDoc, int blobType)
         {
+            ViewSelectedDocumentImage(server, selectedDocType, selectedDoc);
         }
 
         public static void OpenOtherViewerWithDocument(int server, Document selectedDoc, int blobType)
@@ -1100,7 +1102,9 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                 }
 
-                _localBlobDir = GlobalUtil.GetLocalBlobCacheDir(selectedDoc.HBlob);
+                // The file is opened by another program, so the cache path gets this system's
+                // separator.
+                _localBlobDir = (GlobalUtil.GetLocalBlobCacheDir(selectedDoc.HBlob) + "\\").Replace('\\', Path.DirectorySeparatorChar);
 
                 // Types 8 and 12 open as PDF, 9 as HTML and 10 as XML. Types from 1000 up get
                 // their extension from the server's MIME list.
@@ -1110,6 +1114,8 @@ namespace DbArchiveIndexMgr.Presentation
                     extension = ".html";
                 else if (blobType == 10)
                     extension = ".xml";
+                else if (blobType == 3)
+                    extension = ".txt";
                 else if (blobType >= 1000)
                 {
                     if (!GetMineDataForType(server, blobType, out _extn, out _mine, _err))
@@ -1125,7 +1131,7 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //get local file name
-                _localBlobFile = GlobalUtil.GetBlobFileName(_localBlobDir, selectedDoc.HBlob, "." + extension);
+                _localBlobFile = GlobalUtil.GetBlobFileName(_localBlobDir, selectedDoc.HBlob, extension);
 
                 if (blobType == 12)
                 {
@@ -1155,6 +1161,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         public static void OpenEmbeddedViewer(int server, Document selectedDoc, DocumentType selectedDocType, int blobType)
         {
+            OpenOtherViewerWithDocument(server, selectedDoc, blobType);
         }
 
         public static bool GrabFile(int server, int blobHandle, int blobType, string longFileName, string localPart)

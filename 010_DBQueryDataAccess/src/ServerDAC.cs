@@ -66,13 +66,13 @@ namespace DBQuery.DataAccess
 
         /// <summary>
         /// Search-field rows per column of the search screen ("Display\ArchiveRetrieveMaxRows",
-        /// 10 when missing or not a positive number).
+        /// 4 when missing or not a positive number).
         /// </summary>
         public int ArchiveRetrieveMaxRows()
         {
-            string value = SystemUtil.GetSettingString(ConstantData.DISPLAY_KEY, ConstantData.ARCHIVE_RETRIEVE_MAX_ROWS_KEY, "10");
+            string value = SystemUtil.GetSettingString(ConstantData.DISPLAY_KEY, ConstantData.ARCHIVE_RETRIEVE_MAX_ROWS_KEY, "4");
             int rows;
-            return int.TryParse(value, out rows) && rows > 0 ? rows : 10;
+            return int.TryParse(value, out rows) && rows > 0 ? rows : 4;
         }
 
         public void SaveDbQueryPath(string path)

@@ -405,6 +405,12 @@ namespace Infragistics.Win.UltraWinGrid
             foreach (DataGridViewColumn view in _view.Columns)
             {
                 bool fill = fit == AutoFitStyle.ResizeAllColumns || (fit == AutoFitStyle.ExtendLastColumn && view == last);
+                if (!fill && view.AutoSizeMode == DataGridViewAutoSizeColumnMode.Fill)
+                {
+                    // A column that was the last one gives back the width filling gave it.
+                    int stored = ((UltraGridColumn)view.Tag).StoredWidth;
+                    view.Width = stored > 0 ? stored : 100;
+                }
                 view.AutoSizeMode = fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.None;
             }
             _syncing--;
