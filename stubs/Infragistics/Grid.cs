@@ -411,6 +411,11 @@ namespace Infragistics.Win.UltraWinGrid
                     int stored = ((UltraGridColumn)view.Tag).StoredWidth;
                     view.Width = stored > 0 ? stored : 100;
                 }
+                else if (fill)
+                {
+                    // Mono shares the width out again only when the mode changes, not when a column is hidden.
+                    view.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+                }
                 view.AutoSizeMode = fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.None;
             }
             _syncing--;

@@ -100,8 +100,8 @@ namespace DbArchiveIndexMgr.Tests
         }
 
         /// <summary>
-        /// Starts the program with the arguments; once its main window idles, whileShown runs and
-        /// the window is closed. Returns when the start has ended.
+        /// Starts the program with the arguments; once its main window idles with no dialog open,
+        /// whileShown runs and the window is closed. Returns when the start has ended.
         /// </summary>
         public static void Start(string[] args, Action<DocumentTypeForm> whileShown)
         {
@@ -112,7 +112,8 @@ namespace DbArchiveIndexMgr.Tests
                 idle = (sender, e) =>
                 {
                     DocumentTypeForm main = Application.OpenForms.OfType<DocumentTypeForm>().FirstOrDefault(f => f.Visible);
-                    if (main == null)
+                    // Dialogs of the start (a message, the server question) are answered first.
+                    if (main == null || Application.OpenForms.Cast<Form>().Any(f => f.Modal))
                         return;
                     Application.Idle -= idle;
                     try { whileShown(main); }
