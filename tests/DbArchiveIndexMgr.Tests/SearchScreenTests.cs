@@ -228,6 +228,7 @@ namespace DbArchiveIndexMgr.Tests
                 Assert.Equal(222, Grid(search).DisplayLayout.Bands[0].Columns["AMOUNT"].Width);
             }));
             Assert.True(File.Exists(layout));
+            File.Delete(layout);
         }
 
         [Fact]
