@@ -317,7 +317,7 @@ namespace DbArchiveIndexMgr.Presentation
                 if (_hServer == 0)
                 {
                     _session.DocumentTypes = new DocumentTypes();
-                    TotalDbQueryFunctionality();
+                    TotalDbQueryFunctionalityNew();
                     return;
                 }                
                 PerformSpecifiedQueryNew(cmdLineArgs); 

@@ -144,6 +144,33 @@ namespace DbArchiveIndexMgr.Tests
         }
 
         [Fact]
+        public void ChangeEnvironmentToAServerOutOfReachLeavesTheGridEmpty()
+        {
+            Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\DbArchive\Servers", true).DeleteValue("localhost:1544");
+            string unable = MessageFactory.GetString("Unable_Connect_Server");
+            System.Globalization.CultureInfo original = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            bool picked = false;
+            ProgramHarness.DialogShown = form =>
+            {
+                // Clicked after this tick, so that the timer answers the message box that follows.
+                All(form).OfType<ComboBox>().First().SelectedItem = "Test";
+                if (!picked)
+                    form.BeginInvoke((MethodInvoker)(() => ((Button)form.AcceptButton).PerformClick()));
+                picked = true;
+            };
+            int rows = -1;
+            ProgramHarness.Start(new string[0], main =>
+            {
+                Click(main, "Change Environment");
+                rows = Rows(main);
+                UIFactory.Instance.ApplyCulture(original);
+                MessageFactory.Instance.ApplyCulture(original);
+            });
+            Assert.Equal(new[] { unable }, ProgramHarness.Messages);
+            Assert.Equal(0, rows);
+        }
+
+        [Fact]
         public void AboutShowsTheAboutBoxAndHelpSaysThereIsNoHelpFile()
         {
             string about = null;
