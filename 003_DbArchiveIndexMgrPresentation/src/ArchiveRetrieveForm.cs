@@ -1014,10 +1014,11 @@ namespace DbArchiveIndexMgr.Presentation
                     // such as hidden fields, are skipped.
                     if (fieldvalue.FieldName != "BLOB" && fieldvalue.FieldName != "FTS" && row.Band.Columns.Exists(fieldvalue.FieldName))
                     {
-                        if (row.Band.Columns[fieldvalue.FieldName].DataType == typeof(System.DateTime))
+                        if (row.Band.Columns[fieldvalue.FieldName].DataType == typeof(System.DateTime) && fieldvalue.Value != string.Empty)
                         {
                             // Date text is parsed with en-GB rules, day first. "03/04/2020"
-                            // becomes 3 April 2020. Text that does not parse throws.
+                            // becomes 3 April 2020. Text that does not parse throws; an empty
+                            // date stays empty.
                             DateTime cellDateTime = DateTime.Parse(fieldvalue.Value, new System.Globalization.CultureInfo("en-GB"));
                             row.SetCellValue(fieldvalue.FieldName, cellDateTime);
                         }

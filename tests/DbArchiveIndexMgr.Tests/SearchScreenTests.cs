@@ -258,6 +258,19 @@ namespace DbArchiveIndexMgr.Tests
         }
 
         [Fact]
+        public void AnEmptyDateStaysEmptyInTheResults()
+        {
+            string letters = Path.Combine(ProgramHarness.ArchiveFolder, "LETTERS.xml");
+            File.WriteAllText(letters, File.ReadAllText(letters).Replace("<RECEIVED>10/01/2024</RECEIVED>", "<RECEIVED></RECEIVED>"));
+            OnSearch(On("LETTERS", search =>
+            {
+                Find(search);
+                Assert.Equal("L-001 L-002 L-003", Keys(search));
+            }));
+            Assert.Empty(ProgramHarness.Messages);
+        }
+
+        [Fact]
         public void NewSearchClearsThePanelsAndTheResults()
         {
             OnSearch(On("INVOICES", search =>
