@@ -18,7 +18,6 @@ namespace DbArchiveIndexMgr.Tests
     public class BusinessLayerTests : IDisposable
     {
         private const string Sid = "S-1-5-21-1000-2000-3000-1001";
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "DbArchiveTests" + Guid.NewGuid().ToString("N"));
         private readonly ServerBC _serverBC = new ServerBC();
         private readonly DocumentTypeBC _typeBC = new DocumentTypeBC();
         private int _server;
@@ -26,21 +25,10 @@ namespace DbArchiveIndexMgr.Tests
 
         public BusinessLayerTests()
         {
+            ProgramHarness.Install();
             ConstantData.DbQueryRegistryPath = Registry.CurrentUser.CreateSubKey(@"Software\DbArchiveIndexMgr.Tests\BusinessLayer");
             SystemUtil.SaveSetting("Display", "MaximumRows", "5");
             SystemUtil.SaveSetting("Display", ConstantData.PERMIT_EXTENDED_RESULT_KEY, true);
-            string dir = Path.GetDirectoryName(typeof(BusinessLayerTests).Assembly.Location);
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "DbArchive", "sample")))
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-            string sample = Path.Combine(dir, "stubs", "DbArchive", "sample");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string copy = _folder + file.Substring(sample.Length);
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            using (RegistryKey servers = Registry.CurrentUser.CreateSubKey(@"Software\DbArchive\Servers"))
-                servers.SetValue("localhost:4100", _folder);
             Connect();
         }
 
@@ -48,7 +36,7 @@ namespace DbArchiveIndexMgr.Tests
         {
             _serverBC.DbCSLogoff(_server);
             _serverBC.DbCSDisconnect(_server);
-            Directory.Delete(_folder, true);
+            Directory.Delete(ProgramHarness.ArchiveFolder, true);
         }
 
         /// <summary>
@@ -56,7 +44,7 @@ namespace DbArchiveIndexMgr.Tests
         /// </summary>
         private void Connect()
         {
-            _server = _serverBC.DbCSConnect(new Server("localhost", 4100));
+            _server = _serverBC.DbCSConnect(new Server("localhost", 1543));
             int fail = -1;
             _serverBC.DbCSSIDLogon(_server, Sid, ref fail);
             _session = new Session();
@@ -208,7 +196,7 @@ namespace DbArchiveIndexMgr.Tests
         [Fact]
         public void SetTagDataAddsAnEntry()
         {
-            string tag = Path.Combine(_folder, "INVOICES.4100.TAG");
+            string tag = Path.Combine(ProgramHarness.ArchiveFolder, "INVOICES.1543.TAG");
             File.WriteAllText(tag, "INVOICES\r\nINVOICE_NO:10013\r\nCUSTOMER_NO:504\r\nINV_DATE:01/07/2024\r\nAMOUNT:10.00\r\nSTATUS:OPEN\r\nBLOB:2\r\n");
             Assert.Equal(0, _typeBC.SetTagData(_server, tag));
             DocumentType found = Find("INVOICES", "INVOICE_NO", "EQ", "10013");
