@@ -600,7 +600,7 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
-        /// <summary>Key handling ahead of the view: key action mappings, F2, Escape in edit mode, Enter/Escape outside it.</summary>
+        /// <summary>Key handling ahead of the view: key action mappings, F2, Escape in edit mode, Enter outside it.</summary>
         internal bool ProcessGridKey(Keys keyData)
         {
             UltraGridState state = _view.IsCurrentCellInEditMode ? UltraGridState.InEdit : 0;
@@ -623,8 +623,9 @@ namespace Infragistics.Win.UltraWinGrid
                 BeforeExitEditMode?.Invoke(this, new BeforeExitEditModeEventArgs());
                 return true;
             }
-            // Enter and Escape stay where they are; the grid's KeyPress still reports them.
-            return state == 0 && (keyData == Keys.Enter || keyData == Keys.Escape);
+            // Enter stays on its row. Escape is a dialog key to the view: taking it here would drop its
+            // character, so it is left to go on; the grid's KeyPress reports both.
+            return state == 0 && keyData == Keys.Enter;
         }
 
         internal void ViewKeyPress(KeyPressEventArgs e)
