@@ -37,6 +37,16 @@ namespace DbArchiveIndexMgr.Tests
         }
 
         [Fact]
+        public void StartWithTheArchiveServerOutOfReachOpensAnEmptyMainWindow()
+        {
+            Registry.CurrentUser.OpenSubKey(@"Software\DbArchive\Servers", true).DeleteValue("localhost:1543");
+            int rows = -1;
+            ProgramHarness.Start(new string[0], main => rows = ProgramHarness.Field<UltraGrid>(main, "gvDocumentTypes").Rows.Count);
+            Assert.Equal(0, rows);
+            Assert.Equal(new[] { MessageFactory.GetString("Unable_Connect_Server") }, ProgramHarness.Messages);
+        }
+
+        [Fact]
         public void StartWithoutTheSignInServerSettingSaysSo()
         {
             Registry.LocalMachine.OpenSubKey(@"Software\Version One\DbLogin", true).DeleteValue("ServerName");
