@@ -1784,6 +1784,7 @@ namespace DbArchiveIndexMgr.Presentation
             // filled in.
             _documentTypeBC.BuildDocumentType(_hServer, ref selectedDocType);
             selectedDocType = selectedDocType.CreateNew();
+            selectedDocType.ResetFieldSearch();
 
             for (int i = 0; i < fieldNames.Count; i++)
             {

@@ -126,11 +126,12 @@ namespace DbArchiveIndexMgr.Tests
         }
 
         [Fact]
-        public void RequestHandedToTheRunningInstanceIsRunThereAndOneWhileBusyIsLeftToItsSender()
+        public void RequestsHandedToTheRunningInstanceAreRunThereEachWithItsOwnCriteriaAndOneWhileBusyIsLeftToItsSender()
         {
             ProgramHarness.Install();
             ServerBC serverBC = new ServerBC();
             int rows = -1, answered = 0;
+            string secondHit = null;
             Task<string> busy = null;
             ProgramHarness.Start(new string[0], main =>
             {
@@ -153,10 +154,23 @@ namespace DbArchiveIndexMgr.Tests
                 for (int i = 0; i < 300 && !(busy != null && busy.IsCompleted && send.IsCompleted); i++)
                     ProgramHarness.DoEvents();
                 answered = send.Result;
+
+                // The next request (an invoice that is not OPEN) no longer carries STATUS=OPEN.
+                ProgramHarness.DialogShown = form =>
+                {
+                    secondHit = (form as DisplayForm)?.SelectedDocument.FieldValues[0].Value ?? form.Text;
+                    form.Close();
+                };
+                serverBC.SaveParams("3", slot, DbQueryViewHelper.Server, "INVOICES", "INVOICE_NO", "10009");
+                send = Task.Run(() => serverBC.SendMessageDbQ(progId, 3));
+                for (int i = 0; i < 300 && secondHit == null && ProgramHarness.Messages.Count == 0; i++)
+                    ProgramHarness.DoEvents();
             });
             Assert.Equal(1, answered);
             Assert.Equal(4, rows);
             Assert.Equal("QueryInProcess", busy.Result);
+            Assert.Empty(ProgramHarness.Messages);
+            Assert.Equal("10009", secondHit);
         }
     }
 }
