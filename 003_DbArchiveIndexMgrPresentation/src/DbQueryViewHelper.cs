@@ -1053,7 +1053,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         private static void OpenTextAnalysingViewer(DocumentType selectedDocType, Document selectedDoc, int blobType)
         {
-            OpenOtherViewerWithDocument(_hServer, selectedDoc, blobType);
+            ViewSelectedDocumentImage(_hServer, selectedDocType, selectedDoc);
         }
 
         public static bool ProcessImageContainer(int blobType, int hBlob)

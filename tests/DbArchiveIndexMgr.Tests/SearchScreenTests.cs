@@ -295,8 +295,6 @@ namespace DbArchiveIndexMgr.Tests
         public void EnterOpensTheChosenEntryAndASingleHitOpensAtOnceForThisScreen()
         {
             ArchiveRetrieveForm screen = null;
-            string cache = GlobalUtil.GetLocalBlobCacheDir(4).Replace('\\', Path.DirectorySeparatorChar);
-            int texts = Directory.GetFiles(cache, "4*.txt").Length;
             OnSearch(On("INVOICES", search =>
             {
                 // Enter in the empty grid right after opening opens nothing.
@@ -312,10 +310,9 @@ namespace DbArchiveIndexMgr.Tests
                 Set(search, "REF", "L-002");
                 Find(search);
             }));
-            Assert.Equal(new[] { "10003", "10007" }, _views.Select(v => v.SelectedDocument.FieldValues[0].Value));
-            Assert.All(_views, v => Assert.Same(screen, v.RetrieveForm));
-            // The text entry is fetched into the local cache and handed to the system's viewer.
-            Assert.Equal(texts + 1, Directory.GetFiles(cache, "4*.txt").Length);
+            // The text entry opens in the entry view as well.
+            Assert.Equal(new[] { "10003", "10007", "L-002" }, _views.Select(v => v.SelectedDocument.FieldValues[0].Value));
+            Assert.All(_views.Take(2), v => Assert.Same(screen, v.RetrieveForm));
         }
 
         [Fact]
