@@ -16,6 +16,10 @@ namespace DbLoginLib
         public static bool SignedIn;
         public static string CurrentEnvironment = string.Empty;
         public static int LastToken;
+        /// <summary>
+        /// Name of the signed-in user; the first user until another signs in.
+        /// </summary>
+        public static string UserName;
 
         public static XElement Settings
         {
@@ -32,7 +36,7 @@ namespace DbLoginLib
 
         public static XElement User
         {
-            get { return Settings.Element("User"); }
+            get { return Settings.Elements("User").FirstOrDefault(u => IsNamed(u, UserName)) ?? Settings.Element("User"); }
         }
 
         public static string UserValue(string name)
@@ -42,7 +46,12 @@ namespace DbLoginLib
 
         public static bool IsUser(string userName, string password)
         {
-            return string.Equals(userName, UserValue("name"), StringComparison.OrdinalIgnoreCase) && password == UserValue("password");
+            return Settings.Elements("User").Any(u => IsNamed(u, userName) && password == (string)u.Attribute("password"));
+        }
+
+        private static bool IsNamed(XElement user, string userName)
+        {
+            return string.Equals(userName, (string)user.Attribute("name"), StringComparison.OrdinalIgnoreCase);
         }
 
         public static XElement Environment(string name)

@@ -1,5 +1,5 @@
 // Stand-in for the DbLogin client library: the program's session with the sign-in service. The
-// service, its one user and the environments are those of DbLogin.xml.
+// service, its users and the environments are those of DbLogin.xml.
 using System;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -83,6 +83,7 @@ namespace DbLoginLib
                 return false;
             }
             LoginService.SignedIn = true;
+            LoginService.UserName = userName;
             LoginService.CurrentEnvironment = GetStartupEnvironment();
             return true;
         }
@@ -162,6 +163,7 @@ namespace DbLoginLib
                 }
                 bool sameUser = string.Equals(GetUserName(), dialog.UserName, StringComparison.OrdinalIgnoreCase);
                 LoginService.SignedIn = true;
+                LoginService.UserName = dialog.UserName;
                 token = ++LoginService.LastToken;
                 if (sameUser)
                 {

@@ -100,6 +100,34 @@ namespace DbArchiveIndexMgr.Tests
         }
 
         [Fact]
+        public void ChangeUserToAnotherUserStartsInThatUsersEnvironmentAndLanguage()
+        {
+            CultureInfo original = Thread.CurrentThread.CurrentUICulture;
+            Queue<string> users = new Queue<string>(new[] { "clerk", "demo" });
+            string[] clerk = null, demo = null;
+            ProgramHarness.DialogShown = dialog =>
+            {
+                if (dialog.GetType().Name != "frmLogon" || dialog.DialogResult != DialogResult.None)
+                    return;
+                TextBox[] boxes = Controls<TextBox>(dialog).ToArray();
+                boxes[0].Text = boxes[1].Text = users.Dequeue();
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            ProgramHarness.Start(new string[0], main =>
+            {
+                Click(main, "Change User");
+                clerk = new[] { Status(main, 0), Status(main, 1), DbQueryViewHelper._serverPort.ToString() };
+                Click(main, "Change User");
+                demo = new[] { Status(main, 0), Status(main, 1), DbQueryViewHelper._serverPort.ToString() };
+                UIFactory.Instance.ApplyCulture(original);
+                MessageFactory.Instance.ApplyCulture(original);
+            });
+            Assert.Equal(new[] { "Test", "Neuer Benutzer", "1544" }, clerk);
+            Assert.Equal(new[] { "Production", "New user", "1543" }, demo);
+            Assert.Empty(ProgramHarness.Messages);
+        }
+
+        [Fact]
         public void ChangeLanguageSwitchesMessagesAndControlTexts()
         {
             string german = null, germanButton = null, english = null, englishButton = null;
