@@ -24,13 +24,8 @@ namespace ZALBEREN.Infrastructure.Common.Factory
         {
             foreach (Type type in FactoryConfiguration.GetFactoryTypes(GetType().Name))
             {
-                Register((IFactory)Activator.CreateInstance(type));
+                _factories.Add((IFactory)Activator.CreateInstance(type));
             }
-        }
-
-        public void Register(IFactory factory)
-        {
-            _factories.Add(factory);
         }
 
         public object Create(string name)
