@@ -1515,6 +1515,8 @@ namespace DbArchiveIndexMgr.Presentation
             documentForm.Session = _session;
             documentForm.ServerConnection = _hServer;
             documentForm.Reload();
+            if (!string.IsNullOrEmpty(_slotSession))
+                SaveSlotServer();
         }
 
         public static bool GetServerDetails(ref DBQuery.BusinessEntity.Server serverInfo)
@@ -1923,14 +1925,22 @@ namespace DbArchiveIndexMgr.Presentation
             string slotString;
             new InstanceSlots(SystemUtil.GetSettingString(ConstantData.DBQUERY_INST, ConstantData.INSTANCE_SLOTS, "-")).AllocateSlot(out _slotSession, out slotString);
             SystemUtil.SaveSetting(ConstantData.DBQUERY_INST, ConstantData.INSTANCE_SLOTS, "-" + slotString);
-            SystemUtil.SaveSetting(_slotSession, ConstantData.SERVERNAME, Server.ServerName);
-            SystemUtil.SaveSetting(_slotSession, ConstantData.SERVERPORT, Server.ServerPort);
-            SystemUtil.SaveSetting(_slotSession, ConstantData.USER_NAME, Server.UserName ?? "");
+            SaveSlotServer();
             SystemUtil.SaveSetting(_slotSession, ConstantData.DBQUERY_PROG_ID, System.Diagnostics.Process.GetCurrentProcess().Id);
             Timer poll = new Timer { Interval = 200 };
             poll.Tick += PollInstanceSlot;
             poll.Start();
             return poll;
+        }
+
+        /// <summary>
+        /// Writes the connected server's name, port and user name into this instance's slot.
+        /// </summary>
+        private static void SaveSlotServer()
+        {
+            SystemUtil.SaveSetting(_slotSession, ConstantData.SERVERNAME, Server.ServerName);
+            SystemUtil.SaveSetting(_slotSession, ConstantData.SERVERPORT, Server.ServerPort);
+            SystemUtil.SaveSetting(_slotSession, ConstantData.USER_NAME, Server.UserName ?? "");
         }
 
         /// <summary>

@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DBQuery.BusinessEntity;
+using DBQuery.BusinessLogic;
 using DbArchiveIndexMgr.Presentation;
 using DbLoginLib;
 using Infragistics.Win.UltraWinStatusBar;
@@ -105,6 +107,11 @@ namespace DbArchiveIndexMgr.Tests
             CultureInfo original = Thread.CurrentThread.CurrentUICulture;
             Queue<string> users = new Queue<string>(new[] { "clerk", "demo" });
             string[] clerk = null, demo = null;
+            // The running instance's slot, as a request's sender finds it: on 1544 as clerk, on 1543 as demo.
+            ServerBC serverBC = new ServerBC();
+            Server onTest = new Server("localhost", 1544) { UserName = "clerk" }, onProduction = new Server("localhost", 1543) { UserName = "demo" };
+            System.Func<bool[]> slots = () => new[] { serverBC.ServerAccountInstanceExists(onTest) != "", serverBC.ServerAccountInstanceExists(onProduction) != "" };
+            bool[] clerkSlots = null, demoSlots = null;
             ProgramHarness.DialogShown = dialog =>
             {
                 if (dialog.GetType().Name != "frmLogon" || dialog.DialogResult != DialogResult.None)
@@ -117,13 +124,17 @@ namespace DbArchiveIndexMgr.Tests
             {
                 Click(main, "Change User");
                 clerk = new[] { Status(main, 0), Status(main, 1), DbQueryViewHelper._serverPort.ToString() };
+                clerkSlots = slots();
                 Click(main, "Change User");
                 demo = new[] { Status(main, 0), Status(main, 1), DbQueryViewHelper._serverPort.ToString() };
+                demoSlots = slots();
                 UIFactory.Instance.ApplyCulture(original);
                 MessageFactory.Instance.ApplyCulture(original);
             });
             Assert.Equal(new[] { "Test", "Neuer Benutzer", "1544" }, clerk);
             Assert.Equal(new[] { "Production", "New user", "1543" }, demo);
+            Assert.Equal(new[] { true, false }, clerkSlots);
+            Assert.Equal(new[] { false, true }, demoSlots);
             Assert.Empty(ProgramHarness.Messages);
         }
 
