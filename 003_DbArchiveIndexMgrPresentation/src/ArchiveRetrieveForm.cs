@@ -722,19 +722,19 @@ namespace DbArchiveIndexMgr.Presentation
                     UltraLabel ul = panel.FieldLabel;
                     if (i == 0)
                     {
-                        labelWidth.Add(ul.Width);
+                        labelWidth.Add(ul.PreferredSize.Width);
                     }
                     if (i != 0 && i % rowCount == 0)
                     {
                         labelCounter++;
-                        labelWidth.Add(ul.Width);
+                        labelWidth.Add(ul.PreferredSize.Width);
                     }
-                    if (ul.Width > Convert.ToInt32(labelWidth[labelCounter]))
+                    if (ul.PreferredSize.Width > Convert.ToInt32(labelWidth[labelCounter]))
                     {
-                        labelWidth[labelCounter] = ul.Width;
+                        labelWidth[labelCounter] = ul.PreferredSize.Width;
                     }
-                    // The first pass measures natural widths before AutoSize is turned off. Once
-                    // it is off, the fixed widths set in the second pass stick.
+                    // Natural (preferred) widths are measured, so a later pass does not grow the
+                    // fixed widths set in the second pass. With AutoSize off those widths stick.
                     ul.AutoSize = false;
                 }
             }
@@ -1167,6 +1167,7 @@ namespace DbArchiveIndexMgr.Presentation
 
             displayForm.LoadDocumentSelected();
             displayForm.ShowDialog();
+            displayForm.Dispose();
         }
 
         private void SetActiveRowInfo()

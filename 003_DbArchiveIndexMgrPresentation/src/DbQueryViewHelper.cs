@@ -533,6 +533,7 @@ namespace DbArchiveIndexMgr.Presentation
             }
             else
             {
+                _serverBC.DbCSDisconnect(_hServer);
                 return 0;
             }
 
@@ -1885,7 +1886,7 @@ namespace DbArchiveIndexMgr.Presentation
                 err = MessageFactory.GetString("Mine_Unable_Detemine");
             }
 
-            mine = mn.ToString().Substring(0, i);
+            mine = mn.ToString().Substring(0, Math.Max(i, 0));
 
             if (extn.ToUpper() == ".JFIF")
             {

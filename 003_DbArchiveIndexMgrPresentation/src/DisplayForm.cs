@@ -693,6 +693,7 @@ namespace DbArchiveIndexMgr.Presentation
                 catch (Exception f)
                 {
                     MessageBoxEx.ShowErrorMessage(f.Message);
+                    ResetForm();
                 }
             }
             else if (_status == STATUS.Copy)
@@ -976,10 +977,10 @@ namespace DbArchiveIndexMgr.Presentation
                 try
                 {
                     // If that parse fails, the text is read as en-GB and written as
-                    // month/day/year. For example, "14/03/2024" becomes "3/14/2024". Text that
+                    // day/month/year too. For example, "14/03/2024" becomes "14/3/2024". Text that
                     // fails both parses is returned unchanged.
                     System.DateTime targetDate = Convert.ToDateTime(dateString, new System.Globalization.CultureInfo("en-GB"));
-                    return string.Format("{0}/{1}/{2}", targetDate.Month, targetDate.Day, targetDate.Year);
+                    return string.Format("{0}/{1}/{2}", targetDate.Day, targetDate.Month, targetDate.Year);
                 }
                 catch
                 {

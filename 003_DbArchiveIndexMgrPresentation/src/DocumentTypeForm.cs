@@ -484,6 +484,7 @@ namespace DbArchiveIndexMgr.Presentation
 
             // Modal, so this form waits until the search screen is closed.
             archiveRetrieveForm.ShowDialog();
+            archiveRetrieveForm.Dispose();
         }
 
         private void btnQuery_Click(object sender, EventArgs e)

@@ -35,6 +35,7 @@ namespace DbArchiveIndexMgr.Presentation
 
 					RegistryKey taskbarIconRegKey = Registry.CurrentUser.CreateSubKey("Software\\Classes\\Applications\\DbArchiveIndexMgr.Presentation.exe\\");
 					taskbarIconRegKey.SetValue("TaskbarGroupIcon", "%Programfiles%\\Elvira\\DbArchive Index Manager\\DbArchiveIndexMgr.Presentation.exe");
+					taskbarIconRegKey.Close();
 				}
 				catch
 				{

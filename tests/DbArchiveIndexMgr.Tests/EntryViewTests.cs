@@ -201,6 +201,15 @@ namespace DbArchiveIndexMgr.Tests
             Assert.Equal(new[] { "20/02/2024 PAID" }, refreshed);
             XElement entry = Entries("INVOICES").Single(e => (string)e.Element("INVOICE_NO") == "10003");
             Assert.Equal("20/02/2024 PAID", (string)entry.Element("INV_DATE") + " " + (string)entry.Element("STATUS"));
+
+            // A day/month/year date outside the user's pattern reaches the archive as that day too.
+            OnEntry("INVOICES", "10004", view =>
+            {
+                Click(view, "tbm", "btnEditTag");
+                Type(view, 2, "3.2.2024");
+                Click(view, "tbm", "btnSave");
+            });
+            Assert.Equal("03/02/2024", (string)Entries("INVOICES").Single(e => (string)e.Element("INVOICE_NO") == "10004").Element("INV_DATE"));
         }
 
         [Fact]

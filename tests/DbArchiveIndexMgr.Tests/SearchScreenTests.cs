@@ -142,6 +142,11 @@ namespace DbArchiveIndexMgr.Tests
                 Assert.True(panels[4].Left > panels[3].Right && panels[5].Left == panels[4].Left);
                 Assert.Equal(new[] { panels[0].Top, panels[1].Top }, new[] { panels[4].Top, panels[5].Top });
                 Assert.Single(panels.Take(4).Select(p => p.FieldLabel.Width).Distinct());
+                // Resizing the screen lays the labels out again without widening them.
+                int width = panels[0].FieldLabel.Width;
+                search.Width += 40;
+                search.Width -= 40;
+                Assert.Equal(width, panels[0].FieldLabel.Width);
                 Assert.Equal(4 * 33 + 50, ProgramHarness.Field<UltraGroupBox>(search, "gbSearchPanel").Height);
             }));
         }
