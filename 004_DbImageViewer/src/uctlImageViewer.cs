@@ -351,6 +351,8 @@ namespace DbImageViewer
 
             if (bok == false)
             {
+                if (image != null)
+                    image.Dispose();
                 MessageBox.Show(strerrmsg, "Open Image", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
@@ -412,11 +414,12 @@ namespace DbImageViewer
                     {
                         m_pageidx = 0;
                         m_pagescount = 0;
-                        if (m_bitmap1 != null)
-                        {
-                            m_bitmap1.Dispose();
-                            m_bitmap1 = null;
-                        }
+                    }
+                    // A new file or page replaces the bitmap, so the old one is released first.
+                    if (m_bitmap1 != null)
+                    {
+                        m_bitmap1.Dispose();
+                        m_bitmap1 = null;
                     }
                     if ((m_updatefilerequest == true) && (File.Exists(m_filename) == false))
                     {
@@ -526,6 +529,11 @@ namespace DbImageViewer
                 SetControlsVisibility(false);
                 m_filename = "";
 
+            }
+            if (m_image != null)
+            {
+                m_image.Dispose();
+                m_image = null;
             }
 
         }
@@ -1612,6 +1620,7 @@ namespace DbImageViewer
 
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
         private void txtEntry_LostFocus(object sender, EventArgs e)
@@ -2343,17 +2352,20 @@ namespace DbImageViewer
             int width = System.Convert.ToInt32(2F / m_fscale);
             int gw = System.Convert.ToInt32(m_grabberoffset / m_fscale);
 
-            g.DrawRectangle(new Pen(lcolor, width), objannot.Left, objannot.Top, objannot.Width, objannot.Height);
+            using (Pen pen = new Pen(lcolor, width))
+                g.DrawRectangle(pen, objannot.Left, objannot.Top, objannot.Width, objannot.Height);
 
 
-            g.FillRectangle(new SolidBrush(Color.Black), objannot.Left - gw, objannot.Top - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), objannot.Left - gw, bottom - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), right - gw, objannot.Top - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), right - gw, bottom - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), objannot.Left + (objannot.Width / 2) - gw, objannot.Top - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), objannot.Left - gw, objannot.Top + (objannot.Height / 2) - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), right - gw, objannot.Top + (objannot.Height / 2) - gw, 2 * gw, 2 * gw);
-            g.FillRectangle(new SolidBrush(Color.Black), objannot.Left + (objannot.Width / 2) - gw, bottom - gw, 2 * gw, 2 * gw);
+            SolidBrush grabber = new SolidBrush(Color.Black);
+            g.FillRectangle(grabber, objannot.Left - gw, objannot.Top - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, objannot.Left - gw, bottom - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, right - gw, objannot.Top - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, right - gw, bottom - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, objannot.Left + (objannot.Width / 2) - gw, objannot.Top - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, objannot.Left - gw, objannot.Top + (objannot.Height / 2) - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, right - gw, objannot.Top + (objannot.Height / 2) - gw, 2 * gw, 2 * gw);
+            g.FillRectangle(grabber, objannot.Left + (objannot.Width / 2) - gw, bottom - gw, 2 * gw, 2 * gw);
+            grabber.Dispose();
         }
         private void DrawHighlight(Graphics g, int left, int top, int width, int height, Color color)
         {
@@ -2406,7 +2418,7 @@ namespace DbImageViewer
             Font fi;
             Single flabelpt = objannot.FontSize * fact;
             string fontname = "";
-            if (objannot.Name == "")
+            if (objannot.FontName == "")
                 fontname = this.Font.Name;
             else
                 fontname = objannot.FontName;
