@@ -81,7 +81,7 @@ namespace DBQuery.Common
         public const string DEFAULT_SERVER = "Default Server";
         public const string DISPLAY_KEY = "Display";
         public const string DISPLAY_SESSION = "Display";
-        public const int DM_ORIENTATION = 16;
+        public const int DM_ORIENTATION = 1;
         public const string DOC_DIR_STRUCT = "DocDirStruct";
         public const string DOC_TYPE_HIDDEN = "DocTypeHidden";
         public const string DOC_TYPE_SYSTEM = "DocTypeSystem";

@@ -107,9 +107,8 @@ namespace DBQuery.Common
 
                     if (asciiCode == Asc(" "))
                     {
-                        // i is always less than text.Length here, and Substring(i + 1, 1) throws
-                        // on a space at the last index of the text.
-                        if ((i == text.Length) || (text.Substring(i + 1, 1) == string.Empty))
+                        // A space at the last index of the text becomes "__".
+                        if ((i + 1 == text.Length) || (text.Substring(i + 1, 1) == string.Empty))
                         {
                             path = path + "__";
                             continue;
@@ -391,9 +390,7 @@ namespace DBQuery.Common
         /// <param name="fileName"></param>
         public static void ConvertTextToBitmap(string text, string fileName)
         {
-            // Draws black 9pt Arial text 5 pixels in from the top left of an 800 x 300 image. Only
-            // the top left 100 x 100 part is painted white; the rest of the image keeps its
-            // starting pixels.
+            // Draws black 9pt Arial text 5 pixels in from the top left of a white 800 x 300 image.
             System.Drawing.Color color = System.Drawing.Color.Black;
             System.Drawing.Color color1 = System.Drawing.Color.White;
             System.Drawing.Font font = new System.Drawing.Font("Arial", 9);
@@ -402,12 +399,13 @@ namespace DBQuery.Common
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(originBMP);
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color1);
             System.Drawing.SolidBrush brush1 = new System.Drawing.SolidBrush(color);
-            g.FillRectangle(brush, 0, 0, 100, 100);
+            g.FillRectangle(brush, 0, 0, 800, 300);
             g.DrawString(text, font, brush1, point);
            
             // Save with only a file name writes the image in PNG format, whatever extension the
             // name has.
             originBMP.Save(fileName);
+            g.Dispose(); font.Dispose(); brush.Dispose(); brush1.Dispose(); originBMP.Dispose();
 
         }
         /// <summary>
@@ -424,14 +422,15 @@ namespace DBQuery.Common
             System.Drawing.Color color1 = System.Drawing.Color.White;
             System.Drawing.Font font = new System.Drawing.Font("Arial", 9);
             System.Drawing.PointF point = new System.Drawing.PointF(5, 5);
-            // Only the top left 200 x 100 part is painted white, whatever width and height are
-            // given. The caller owns the returned image and should dispose it.
+            // The whole image is painted white. The caller owns the returned image and should
+            // dispose it.
             System.Drawing.Bitmap originBMP = new System.Drawing.Bitmap(width, height);
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(originBMP);
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color1);
             System.Drawing.SolidBrush brush1 = new System.Drawing.SolidBrush(color);
-            g.FillRectangle(brush, 0, 0, 200, 100);
+            g.FillRectangle(brush, 0, 0, width, height);
             g.DrawString(text, font, brush1, point);
+            g.Dispose(); font.Dispose(); brush.Dispose(); brush1.Dispose();
 
             return originBMP;
 
