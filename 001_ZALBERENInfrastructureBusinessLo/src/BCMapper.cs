@@ -17,19 +17,24 @@ namespace ZALBEREN.Infrastructure.BusinessLogic{
 
         /// <summary>
         /// Creates a component on first request for a name and returns that same instance on every
-        /// later call.
+        /// later call. Concurrent first requests are serialised by a lock on the map.
         /// </summary>
         public object GetBC(string entityName)
         {
-            if (!_mapper.ContainsKey(entityName))
+            lock (_mapper)
             {
-                object bc =  BCFactory.Instance.Create(entityName);
-                if(bc!=null)
-                    _mapper.Add(entityName, bc);
+                if (!_mapper.ContainsKey(entityName))
+                {
+                    object bc =  BCFactory.Instance.Create(entityName);
+                    if(bc!=null)
+                        _mapper.Add(entityName, bc);
+                }
+                // If the factory returns null for this name, nothing is stored and null is
+                // returned.
+                object found;
+                _mapper.TryGetValue(entityName, out found);
+                return found;
             }
-            // If the factory returns null for this name, nothing is stored and this lookup throws
-            // KeyNotFoundException instead of returning null.
-            return _mapper[entityName];
         }
     }
 }
