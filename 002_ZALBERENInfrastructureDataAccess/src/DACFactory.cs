@@ -178,21 +178,24 @@ namespace ZALBEREN.Infrastructure.DataAccess
         /// <returns></returns>
         public object GetDAC(string entityName)
         {
-            // The dictionary has no locking, so concurrent first calls for one entity can race on
-            // Add.
-            if (_mapper.ContainsKey(entityName) == false)
+            // The lock keeps concurrent first calls for one entity from racing on Add.
+            lock (_mapper)
             {
-                object dac = DACFactory.Instance.Create(entityName);
-                if (dac != null)
+                if (_mapper.ContainsKey(entityName) == false)
                 {
-                    // Null results are not cached, so an unknown entity is looked up again on
-                    // every call.
-                    _mapper.Add(entityName, dac);
+                    object dac = DACFactory.Instance.Create(entityName);
+                    if (dac != null)
+                    {
+                        // Null results are not cached, so an unknown entity is looked up again on
+                        // every call.
+                        _mapper.Add(entityName, dac);
+                    }
                 }
+                // For an entity with no DAC, null is returned.
+                object found;
+                _mapper.TryGetValue(entityName, out found);
+                return found;
             }
-            // For an entity with no DAC the indexer throws KeyNotFoundException instead of
-            // returning null.
-            return _mapper[entityName];
 
         }
     }

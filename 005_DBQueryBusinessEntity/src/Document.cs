@@ -44,7 +44,7 @@ namespace DBQuery.BusinessEntity
 
             foreach (FieldValue field in _fieldValues)
             {
-                if (sourceFieldNo.Equals(field.FieldName))
+                if (sourceFieldNo.Equals(field.Position))
                 {
                     retVal = field.Value;
                     break;

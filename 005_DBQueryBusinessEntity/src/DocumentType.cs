@@ -151,12 +151,13 @@ namespace DBQuery.BusinessEntity
 
             temp.Fields = new Fields();
 
-            // Each shared field gets a new empty FieldValue, so this type's own field values are
-            // cleared as well.
+            // Each field is copied and the copy gets a new empty FieldValue, so this type's own
+            // fields and values stay as they are.
             foreach (Field tempField in Fields)
             {
-                tempField.Value = new FieldValue();
-                temp.Fields.Add(tempField);
+                Field field = tempField.CreateNew();
+                field.Value = new FieldValue();
+                temp.Fields.Add(field);
             }
 
             temp.DocumentTypeName = _documentTypeName;

@@ -134,12 +134,12 @@ namespace DBQuery.BusinessEntity
             set { _fielValue = value; }
         }
 
-        /*! \brief Creates a new field object.
+        /*! \brief Creates a new field object, a copy of this one.
          *  \returns The created field.
          ****/
         public Field CreateNew()
         {
-            Field fildValue = new Field();
+            Field fildValue = (Field)MemberwiseClone();
             return fildValue;
         }
     }

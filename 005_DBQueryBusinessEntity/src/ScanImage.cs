@@ -119,9 +119,8 @@ namespace DBQuery.BusinessEntity
          ****/
         public Boolean IsBackImageOk
         {
-            // The back counts as valid only if it is flagged valid and also has a file name. A
-            // null BackFileName is not equal to String.Empty, so it passes this check.
-            get { return (_isBackImageOk && _backFileName != String.Empty); }
+            // The back counts as valid only if it is flagged valid and also has a file name.
+            get { return (_isBackImageOk && !String.IsNullOrEmpty(_backFileName)); }
             set { _isBackImageOk = value; }
         }
 

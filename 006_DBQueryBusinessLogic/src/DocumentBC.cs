@@ -102,8 +102,9 @@ namespace DBQuery.BusinessLogic
 					searchCount = rowDisplayNum;
 			}  
 
+			// The end index passed is inclusive, hence searchCount - 1.
 			int fetchNum = _documentDac.GetSearchRows(_server, searchHandle, searchIndex, 
-													 searchCount); 
+													 searchCount - 1); 
 
 			// A zero fetch buffer is reported through the exception helper, which decides whether
 			// to throw; if it does not, the loop below still runs.
@@ -473,7 +474,7 @@ namespace DBQuery.BusinessLogic
 
 		public int GetAnnotationSearch(int _blobHandle)
 		{
-			return _documentDac.GetBlobType(_server, _blobHandle);
+			return _documentDac.FindAnnotationForBlob(_server, _blobHandle);
 		}
 
 		public int GetAnnotationSearchRows(int server, int annotationSearchHandle)
@@ -542,7 +543,7 @@ namespace DBQuery.BusinessLogic
 			foreach (Field fld in SelectedDocumentType.Fields)
 			{	
 				// The BLOB field holds the attachment handle and is never written back.
-				if (fld.FieldName == "BLOB")
+				if (fld.FieldName.ToUpper() == "BLOB")
 					continue; 
 
 				// Values are found by field name rather than by position, because FieldValues

@@ -113,7 +113,7 @@ namespace DbArchiveIndexMgr.Tests
         public void DacMapperFindsTheDacOfAnEntity()
         {
             Assert.IsType<ServerDAC>(DACMapper.Instance.GetDAC("Server"));
-            Assert.Throws<KeyNotFoundException>(() => DACMapper.Instance.GetDAC("Invoice"));
+            Assert.Null(DACMapper.Instance.GetDAC("Invoice"));
         }
 
         [Fact]
@@ -146,6 +146,29 @@ namespace DbArchiveIndexMgr.Tests
         public void SearchReturnsTheMatchingEntries(string field, string op, string query, string expected)
         {
             Assert.Equal(expected, Keys(Find(field == "FTS" ? "LETTERS" : "INVOICES", field, op, query)));
+        }
+
+        [Fact]
+        public void AFoundEntryGivesItsFieldsByNumberAndTheSearchedCopyLeavesTheTypeAlone()
+        {
+            DocumentType invoices = Build("INVOICES");
+            Field status = invoices.Fields["STATUS"];
+            status.Value = new FieldValue("STATUS", "OPEN", status.FieldNum);
+            Document found = Assert.Single(Find("INVOICES", "STATUS", "EQ", "OVERDUE").DocumentsQuery);
+            Assert.Equal("OVERDUE", found.GetFieldData(status.FieldNum));
+            Assert.Equal("OPEN", status.Value.Value);
+            Assert.False(status.ToQuery);
+        }
+
+        [Fact]
+        public void AnnotationRowsAreCountedByTheirBlob()
+        {
+            File.WriteAllText(Path.Combine(ProgramHarness.ArchiveFolder, "_ANNOTATIONS.xml"),
+                "<Entries><Entry blob=\"1\"><VALUE>a</VALUE></Entry><Entry blob=\"1\"><VALUE>b</VALUE></Entry><Entry blob=\"3\"><VALUE>c</VALUE></Entry></Entries>");
+            _serverBC.DbCSDisconnect(_server);
+            Connect();
+            DocumentBC docBC = new DocumentBC(_server);
+            Assert.Equal(new[] { 2, 1, 0 }, new[] { 1, 3, 2 }.Select(blob => docBC.GetAnnotationSearchRows(blob)));
         }
 
         [Fact]
