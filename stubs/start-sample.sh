@@ -6,7 +6,7 @@
 # Without a DISPLAY it runs under Xvfb.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-dotnet build 003_DbArchiveIndexMgrPresentation/DbArchiveIndexMgr.Presentation.csproj -nologo -v q >/dev/null
+dotnet build DbArchiveIndexMgr.Presentation/DbArchiveIndexMgr.Presentation.csproj -nologo -v q >/dev/null
 data="${DBARCHIVE_DATA:-$HOME/.local/share/DbArchiveSample}"
 for env in production test; do
   [ -d "$data/$env" ] || { mkdir -p "$data"; cp -r stubs/DbArchive/sample "$data/$env"; }
@@ -16,7 +16,7 @@ Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\Software\\Version One\\
 Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\Software\\Version One\\DbLogin\", \"ServerPort\", \"1500\");
 Microsoft.Win32.Registry.SetValue(@\"HKEY_CURRENT_USER\\Software\\DbArchive\\Servers\", \"localhost:1543\", \"$data/production\");
 Microsoft.Win32.Registry.SetValue(@\"HKEY_CURRENT_USER\\Software\\DbArchive\\Servers\", \"localhost:1544\", \"$data/test\");"
-exe=003_DbArchiveIndexMgrPresentation/bin/Debug/net48/DbArchiveIndexMgr.Presentation.exe
+exe=DbArchiveIndexMgr.Presentation/bin/Debug/net48/DbArchiveIndexMgr.Presentation.exe
 export MONO_IOMAP=all
 if [ -n "${DISPLAY:-}" ]; then
   exec mono "$exe" "$@"

@@ -17,7 +17,7 @@ namespace DbArchiveIndexMgr.Tests
     public class ImageViewerTests : IDisposable
     {
         private static readonly string Sample = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(
-            typeof(ImageViewerTests).Assembly.Location), "../../../../../004_DbImageViewer/example/sample.tif"));
+            typeof(ImageViewerTests).Assembly.Location), "../../../../../DbImageViewer/example/sample.tif"));
         private readonly Form form = new Form();
         private readonly uctlImageViewer viewer = new uctlImageViewer();
         private readonly List<string> events = new List<string>();
