@@ -1,5 +1,6 @@
 using System.IO;
 using DBQuery.BusinessEntity;
+using DBQuery.Common;
 using V1Common;
 using ZALBEREN.Infrastructure.DataAccess;
 
@@ -121,8 +122,8 @@ namespace DBQuery.DataAccess
         /// </summary>
         public int DownloadWithExternalFile(int server, int blobPageIdx, SaveInfo save, string external)
         {
-            int type = save.BlobType == 11 ? 11 : save.BlobType == 2 || save.BlobType == 4 ? 2 : save.BlobType;
-            string extension = type == 11 ? ".jpg" : type == 2 ? ".tif" : type == 3 ? ".txt" : ".dat";
+            int type = save.BlobType == ConstantData.BT_JPG ? ConstantData.BT_JPG : save.BlobType == ConstantData.BT_TIF || save.BlobType == ConstantData.BT_FAX ? ConstantData.BT_TIF : save.BlobType;
+            string extension = type == ConstantData.BT_JPG ? ".jpg" : type == ConstantData.BT_TIF ? ".tif" : type == ConstantData.BT_TEXT ? ".txt" : ".dat";
             Directory.CreateDirectory(save.TargetDirectory);
             return DBCSArchiveLib.GetConvertBlobPage(server, save.BLOB, Path.Combine(save.TargetDirectory, external + extension), blobPageIdx, type);
         }
