@@ -1106,7 +1106,7 @@ namespace DbImageViewer
             int top = 0;
             int right = 0;
             int bottom = 0;
-            bool found = false;
+            bool highlightchanged = false;
             if (m_bitmap1 == null)
                 return;
 
@@ -1126,7 +1126,7 @@ namespace DbImageViewer
                     if (m_highlightannotations == true)
                     {
 
-                         bool foundb = false;
+                         bool bfound = false;
                         // need to save status of last highlighted annotation, if it has changed we need to redraw appropriately
 
                         int lasthighlightedidx = 0;
@@ -1136,17 +1136,17 @@ namespace DbImageViewer
                         Annotation lasthighlighted = m_annotations.GetHighlighted(ref lasthighlightedidx);
                         m_annotations.UnHighlightAnnotations();
     
-                            foundb = EntityHighlightOnPoint(e.X, e.Y,ref lasthighlightedidx);
+                            bfound = EntityHighlightOnPoint(e.X, e.Y,ref lasthighlightedidx);
                         
-                            if (foundb == true)
+                            if (bfound == true)
                             {
                                 Annotation currenthighlighted = m_annotations[lasthighlightedidx];
                                 if (currenthighlighted.Highlight == true)
                                 {
                                     if (lasthighlighted == null)
-                                        found = true;
+                                        highlightchanged = true;
                                     else if (lasthighlighted != currenthighlighted)
-                                        found = true;
+                                        highlightchanged = true;
 
                                     currenthighlighted.IsHighlighted = true;
                                 }
@@ -1154,11 +1154,11 @@ namespace DbImageViewer
                             else
                             {
                                 if (lasthighlighted!=null)
-                                    found = true;
+                                    highlightchanged = true;
                             }
 
 
-                            if (found == true)
+                            if (highlightchanged == true)
                             {
                                 Console.WriteLine("Refresh drawing as highlight state has changed");
                                 picViewer1.Invalidate();
@@ -2469,9 +2469,9 @@ namespace DbImageViewer
             }
 
 
-            string mentext="";
+            string mnotetext="";
 
-            mentext = objannot.Text;
+            mnotetext = objannot.Text;
 
             string mdetailstext = "";
             mdetailstext = objannot.UserData;
@@ -2493,10 +2493,10 @@ namespace DbImageViewer
             // The header line (UserData, date, time) goes above the note text only when
             // DisplayHeader is on and there is something to show.
             if (this.m_displayheader && !string.IsNullOrEmpty(mdetailstext))
-                mentext = mdetailstext + "\r\n" + objannot.Text;
+                mnotetext = mdetailstext + "\r\n" + objannot.Text;
 
 
-            g.DrawString(mentext, fi, new SolidBrush(objannot.ForeColor), rc);
+            g.DrawString(mnotetext, fi, new SolidBrush(objannot.ForeColor), rc);
 
 
 
