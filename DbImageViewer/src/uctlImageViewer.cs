@@ -1337,8 +1337,7 @@ namespace DbImageViewer
 
             // Converts with the user control, not picViewer1, which matches while picViewer1 sits
             // at the control's top-left, as SizeControls arranges.
-            Control c = this as Control;
-            Point p = c.PointToScreen(new Point(X, Y));
+            Point p = this.PointToScreen(new Point(X, Y));
 
 
             // Edit is offered only for notes; other types can only be deleted from this menu.
