@@ -104,7 +104,7 @@ namespace DbArchiveIndexMgr.Presentation
             TableSelectedDocumentType();
             SetEditTable(false);
             DisplayGrid();
-            SetEitGrid(false);
+            SetEditGrid(false);
             ResetButton(false);
             ResetDisplayImage();
             // This must run after ResetButton(false), which enables Edit and Move unconditionally.
@@ -456,7 +456,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// <summary>
         /// Set Edit grid
         /// </summary>
-        private void SetEitGrid(bool value)
+        private void SetEditGrid(bool value)
         {
             if (value)
             {
@@ -605,7 +605,7 @@ namespace DbArchiveIndexMgr.Presentation
             TableSelectedDocumentType();
             SetEditTable(false);
             DisplayGrid();
-            SetEitGrid(false);
+            SetEditGrid(false);
             ResetButton(false);
             // This runs after ResetButton(false) for the same reason as on load: permissions must
             // override the blanket enable.
@@ -754,7 +754,7 @@ namespace DbArchiveIndexMgr.Presentation
         {
             TableSelectedDocumentType();
             SetEditTable(true);
-            SetEitGrid(true);
+            SetEditGrid(true);
             ResetButton(true);
             SetErrorDescription(string.Empty);
             _status = STATUS.Move;
@@ -768,7 +768,7 @@ namespace DbArchiveIndexMgr.Presentation
         {
             TableSelectedDocumentType();
             SetEditTable(true);
-            SetEitGrid(true);
+            SetEditGrid(true);
             ResetButton(true);
             SetErrorDescription(string.Empty);
             // When copying within the same type, the combo change handler does not run, so Save
@@ -776,7 +776,7 @@ namespace DbArchiveIndexMgr.Presentation
             if (SelectedDocumentType.DocumentTypeName.Equals(WorkingDocumentType.DocumentTypeName))
             {
                 tbm.Tools[TOOL_SAVE].SharedProps.Enabled = WorkingDocumentType.GetPermissionValue(PermissionType.AddDocumentEntry);
-                SetEitGrid(tbm.Tools[TOOL_SAVE].SharedProps.Enabled);
+                SetEditGrid(tbm.Tools[TOOL_SAVE].SharedProps.Enabled);
             }
             _status = STATUS.Copy;
         }
@@ -788,7 +788,7 @@ namespace DbArchiveIndexMgr.Presentation
         {
             TableSelectedDocumentType();
             SetEditTable(false);
-            SetEitGrid(true);
+            SetEditGrid(true);
             ResetButton(true);
             SetErrorDescription(string.Empty);
             _status = STATUS.EditTag;
@@ -824,7 +824,7 @@ namespace DbArchiveIndexMgr.Presentation
                 save = save && move;
             }
             tbm.Tools[TOOL_SAVE].SharedProps.Enabled = save;
-            SetEitGrid(save);
+            SetEditGrid(save);
             SetErrorDescription(string.Empty);
         }
 
