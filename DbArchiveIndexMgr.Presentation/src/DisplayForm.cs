@@ -419,7 +419,7 @@ namespace DbArchiveIndexMgr.Presentation
             gvwValue.DisplayLayout.Bands[0].Columns["IsUnmatchedTags"].Hidden = true;
             gvwValue.DisplayLayout.Bands[0].Columns["FieldDisplayName"].CellActivation = Activation.Disabled;
             gvwValue.DisplayLayout.Bands[0].Columns["FieldDisplayName"].CellClickAction = CellClickAction.RowSelect;
-            // The RowError and SetColumnError calls in ValidateCurrentCell only show in the grid
+            // The RowError and SetColumnError calls in SetRowError only show in the grid
             // when data-error support is enabled for rows and cells.
             gvwValue.DisplayLayout.Bands[0].Columns[0].SupportDataErrorInfo = DefaultableBoolean.True;
             gvwValue.DisplayLayout.Override.SupportDataErrorInfo = SupportDataErrorInfo.RowsAndCells;
@@ -642,7 +642,7 @@ namespace DbArchiveIndexMgr.Presentation
                     // The index in the query result is offset by DocumentStart to give the row
                     // number the server buffer expects.
                     int _row = SelectedDocumentType.DocumentsQuery.IndexOf(SelectedDocument) + _DOC_START;
-                    int _cachedocumentnew = new ServerBC().GetCachedDocumentTypeN(SelectedDocumentType.Position);
+                    int _docTypeHandle = new ServerBC().GetCachedDocumentTypeN(SelectedDocumentType.Position);
                     int _searchdata = 0;
                     // All matched rows, 0 through DocumentMatched - 1, are fetched into a search
                     // buffer. The edited row is then written into that buffer and updated.
@@ -666,16 +666,16 @@ namespace DbArchiveIndexMgr.Presentation
                         Field field = SelectedDocumentType.Fields[_fieldName];
                         if (field != null)
                         {
-                            new ServerBC().DbCSSetFieldInSearchBufferFromString(_cachedocumentnew, field.FieldName, _searchdata, _row, _value);
+                            new ServerBC().DbCSSetFieldInSearchBufferFromString(_docTypeHandle, field.FieldName, _searchdata, _row, _value);
 
                         }
                     }
-                    var _values = _documentBc.UpdateRows(DbQueryViewHelper._hServer, _cachedocumentnew, _searchdata, _row);
+                    var _updateResult = _documentBc.UpdateRows(DbQueryViewHelper._hServer, _docTypeHandle, _searchdata, _row);
 
                     // A return value of 0 means success. Only then are the search results
                     // refreshed and the form closed; any other value reloads the form with the
                     // original values.
-                    if (_values == 0)
+                    if (_updateResult == 0)
                     {
                         retrieveForm.RetrieveDialogSearchData();
                         retrieveForm.ProcessSearchFoundResults(DbQueryViewHelper._hServer);
@@ -859,7 +859,7 @@ namespace DbArchiveIndexMgr.Presentation
         private string ValidateAllCell()
         {
             string error = string.Empty;
-            string value = string.Empty;
+            string cellError = string.Empty;
             // Header and unmatched rows are skipped. Errors from all other rows are concatenated
             // in grid order, and each row is also marked.
             foreach (UltraGridRow row in gvwValue.Rows)
@@ -871,19 +871,19 @@ namespace DbArchiveIndexMgr.Presentation
                     correctValue = UIFactory.GetCorrectValue(GetFieldType(row.Cells["FieldType"].Value).ToLower(), row.Cells["Value"].Text);
                     // Validation uses the row's field position within the type chosen in the
                     // combo, so the combo must have a selection before the grid is validated.
-                    value = DbQueryViewHelper.ValidateCurrentCell(correctValue, Convert.ToInt32(row.Cells["Position"].Value), cbxValue.SelectedItem.DataValue.ToString());
-                    if (!string.IsNullOrEmpty(value))
+                    cellError = DbQueryViewHelper.ValidateCurrentCell(correctValue, Convert.ToInt32(row.Cells["Position"].Value), cbxValue.SelectedItem.DataValue.ToString());
+                    if (!string.IsNullOrEmpty(cellError))
                     {
-                        value = FormatError(value, string.Format("{0}", row.Cells["FieldDisplayName"].Value));
+                        cellError = FormatError(cellError, string.Format("{0}", row.Cells["FieldDisplayName"].Value));
                         if (string.IsNullOrEmpty(error))
                         {
-                            error = value;
+                            error = cellError;
                         }
                         else
                         {
-                            error += value;
+                            error += cellError;
                         }
-                        ValidateCurrentCell(row, value);
+                        SetRowError(row, cellError);
                     }
                 }
 
@@ -896,7 +896,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         /// <param name="row"></param>
         /// <param name="error"></param>
-        private void ValidateCurrentCell(UltraGridRow row, string error)
+        private void SetRowError(UltraGridRow row, string error)
         {
             // The grid is always bound to a DataTable here, so each row's list object is a
             // DataRowView.
@@ -1170,12 +1170,12 @@ namespace DbArchiveIndexMgr.Presentation
                 {
                     correctErrorDescription = FormatError(correctErrorDescription, string.Format("{0}", ActiveRow.Cells["FieldDisplayName"].Value));
                     SetErrorDescription(correctErrorDescription);
-                    ValidateCurrentCell(ActiveRow, correctErrorDescription);
+                    SetRowError(ActiveRow, correctErrorDescription);
                 }
                 else
                 {
                     SetErrorDescription(string.Empty);
-                    ValidateCurrentCell(ActiveRow, string.Empty);
+                    SetRowError(ActiveRow, string.Empty);
                 }
             }
 
@@ -1288,8 +1288,8 @@ namespace DbArchiveIndexMgr.Presentation
                         e.Cancel = true;
                         if (grid.ActiveRow.HasNextSibling())
                         {
-                            UltraGridRow row2 = grid.ActiveRow.GetSibling(SiblingRow.Next);
-                            grid.ActiveCell = row2.Cells[1];
+                            UltraGridRow nextRow = grid.ActiveRow.GetSibling(SiblingRow.Next);
+                            grid.ActiveCell = nextRow.Cells[1];
                             grid.PerformAction(UltraGridAction.EnterEditMode, false, false);
                         }
                     } break;
@@ -1299,8 +1299,8 @@ namespace DbArchiveIndexMgr.Presentation
 
                         if (grid.ActiveRow.HasNextSibling())
                         {
-                            UltraGridRow row2 = grid.ActiveRow.GetSibling(SiblingRow.Next);
-                            grid.ActiveCell = row2.Cells[1];
+                            UltraGridRow nextRow = grid.ActiveRow.GetSibling(SiblingRow.Next);
+                            grid.ActiveCell = nextRow.Cells[1];
                             grid.PerformAction(UltraGridAction.EnterEditMode, false, false);
                         }
                     } break;
