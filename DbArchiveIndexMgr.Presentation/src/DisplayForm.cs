@@ -369,13 +369,11 @@ namespace DbArchiveIndexMgr.Presentation
             // The order matters here. The table is bound first, then unmatched rows are locked and
             // tooltips are set on the bound rows. The layout is then configured, and validation
             // runs last so its errors land on the final rows.
-            DataTable table = CreateTagFieldValue();
-            gvwValue.DataSource = table;
+            gvwValue.DataSource = CreateTagFieldValue();
             DisableUnmatchedTags();
             SetTagDisplayTooltip();
             InitGrid();
-            string error = ValidateAllCell();
-            SetErrorDescription(error);
+            SetErrorDescription(ValidateAllCell());
         }
 
         /// <summary>
@@ -1392,8 +1390,7 @@ namespace DbArchiveIndexMgr.Presentation
             Top = RegEdit.GetSetting(REG_KEY, "Top", 100);
             Width = RegEdit.GetSetting(REG_KEY, "Width", 973);
             Height = RegEdit.GetSetting(REG_KEY, "Height", 654);
-            FormWindowState state = (FormWindowState)RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal);
-            WindowState = state;
+            WindowState = (FormWindowState)RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal);
         }
 
         private void DisplayForm_KeyUp(object sender, KeyEventArgs e)
@@ -1402,9 +1399,7 @@ namespace DbArchiveIndexMgr.Presentation
             // true.
             if ((int)e.KeyCode == (int)System.Windows.Forms.Keys.F1)
             {
-                String keyValue;
-                keyValue = e.KeyCode.ToString();
-                V1Common.HelpFile.GetHelp(this, "12", "", keyValue);
+                V1Common.HelpFile.GetHelp(this, "12", "", e.KeyCode.ToString());
                 e.Handled = true;
             }
         }
