@@ -104,7 +104,7 @@ namespace DbArchiveIndexMgr.Presentation
             TableSelectedDocumentType();
             SetEditTable(false);
             DisplayGrid();
-            SetEitGrid(false);
+            SetEditGrid(false);
             ResetButton(false);
             ResetDisplayImage();
             // This must run after ResetButton(false), which enables Edit and Move unconditionally.
@@ -369,13 +369,11 @@ namespace DbArchiveIndexMgr.Presentation
             // The order matters here. The table is bound first, then unmatched rows are locked and
             // tooltips are set on the bound rows. The layout is then configured, and validation
             // runs last so its errors land on the final rows.
-            DataTable table = CreateTagFieldValue();
-            gvwValue.DataSource = table;
+            gvwValue.DataSource = CreateTagFieldValue();
             DisableUnmatchedTags();
             SetTagDisplayTooltip();
             InitGrid();
-            string error = ValidateAllCell();
-            SetErrorDescription(error);
+            SetErrorDescription(ValidateAllCell());
         }
 
         /// <summary>
@@ -419,7 +417,7 @@ namespace DbArchiveIndexMgr.Presentation
             gvwValue.DisplayLayout.Bands[0].Columns["IsUnmatchedTags"].Hidden = true;
             gvwValue.DisplayLayout.Bands[0].Columns["FieldDisplayName"].CellActivation = Activation.Disabled;
             gvwValue.DisplayLayout.Bands[0].Columns["FieldDisplayName"].CellClickAction = CellClickAction.RowSelect;
-            // The RowError and SetColumnError calls in ValidateCurrentCell only show in the grid
+            // The RowError and SetColumnError calls in SetRowError only show in the grid
             // when data-error support is enabled for rows and cells.
             gvwValue.DisplayLayout.Bands[0].Columns[0].SupportDataErrorInfo = DefaultableBoolean.True;
             gvwValue.DisplayLayout.Override.SupportDataErrorInfo = SupportDataErrorInfo.RowsAndCells;
@@ -456,7 +454,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// <summary>
         /// Set Edit grid
         /// </summary>
-        private void SetEitGrid(bool value)
+        private void SetEditGrid(bool value)
         {
             if (value)
             {
@@ -605,7 +603,7 @@ namespace DbArchiveIndexMgr.Presentation
             TableSelectedDocumentType();
             SetEditTable(false);
             DisplayGrid();
-            SetEitGrid(false);
+            SetEditGrid(false);
             ResetButton(false);
             // This runs after ResetButton(false) for the same reason as on load: permissions must
             // override the blanket enable.
@@ -642,7 +640,7 @@ namespace DbArchiveIndexMgr.Presentation
                     // The index in the query result is offset by DocumentStart to give the row
                     // number the server buffer expects.
                     int _row = SelectedDocumentType.DocumentsQuery.IndexOf(SelectedDocument) + _DOC_START;
-                    int _cachedocumentnew = new ServerBC().GetCachedDocumentTypeN(SelectedDocumentType.Position);
+                    int _docTypeHandle = new ServerBC().GetCachedDocumentTypeN(SelectedDocumentType.Position);
                     int _searchdata = 0;
                     // All matched rows, 0 through DocumentMatched - 1, are fetched into a search
                     // buffer. The edited row is then written into that buffer and updated.
@@ -666,16 +664,16 @@ namespace DbArchiveIndexMgr.Presentation
                         Field field = SelectedDocumentType.Fields[_fieldName];
                         if (field != null)
                         {
-                            new ServerBC().DbCSSetFieldInSearchBufferFromString(_cachedocumentnew, field.FieldName, _searchdata, _row, _value);
+                            new ServerBC().DbCSSetFieldInSearchBufferFromString(_docTypeHandle, field.FieldName, _searchdata, _row, _value);
 
                         }
                     }
-                    var _values = _documentBc.UpdateRows(DbQueryViewHelper._hServer, _cachedocumentnew, _searchdata, _row);
+                    var _updateResult = _documentBc.UpdateRows(DbQueryViewHelper._hServer, _docTypeHandle, _searchdata, _row);
 
                     // A return value of 0 means success. Only then are the search results
                     // refreshed and the form closed; any other value reloads the form with the
                     // original values.
-                    if (_values == 0)
+                    if (_updateResult == 0)
                     {
                         retrieveForm.RetrieveDialogSearchData();
                         retrieveForm.ProcessSearchFoundResults(DbQueryViewHelper._hServer);
@@ -754,7 +752,7 @@ namespace DbArchiveIndexMgr.Presentation
         {
             TableSelectedDocumentType();
             SetEditTable(true);
-            SetEitGrid(true);
+            SetEditGrid(true);
             ResetButton(true);
             SetErrorDescription(string.Empty);
             _status = STATUS.Move;
@@ -768,7 +766,7 @@ namespace DbArchiveIndexMgr.Presentation
         {
             TableSelectedDocumentType();
             SetEditTable(true);
-            SetEitGrid(true);
+            SetEditGrid(true);
             ResetButton(true);
             SetErrorDescription(string.Empty);
             // When copying within the same type, the combo change handler does not run, so Save
@@ -776,7 +774,7 @@ namespace DbArchiveIndexMgr.Presentation
             if (SelectedDocumentType.DocumentTypeName.Equals(WorkingDocumentType.DocumentTypeName))
             {
                 tbm.Tools[TOOL_SAVE].SharedProps.Enabled = WorkingDocumentType.GetPermissionValue(PermissionType.AddDocumentEntry);
-                SetEitGrid(tbm.Tools[TOOL_SAVE].SharedProps.Enabled);
+                SetEditGrid(tbm.Tools[TOOL_SAVE].SharedProps.Enabled);
             }
             _status = STATUS.Copy;
         }
@@ -788,7 +786,7 @@ namespace DbArchiveIndexMgr.Presentation
         {
             TableSelectedDocumentType();
             SetEditTable(false);
-            SetEitGrid(true);
+            SetEditGrid(true);
             ResetButton(true);
             SetErrorDescription(string.Empty);
             _status = STATUS.EditTag;
@@ -824,7 +822,7 @@ namespace DbArchiveIndexMgr.Presentation
                 save = save && move;
             }
             tbm.Tools[TOOL_SAVE].SharedProps.Enabled = save;
-            SetEitGrid(save);
+            SetEditGrid(save);
             SetErrorDescription(string.Empty);
         }
 
@@ -859,7 +857,7 @@ namespace DbArchiveIndexMgr.Presentation
         private string ValidateAllCell()
         {
             string error = string.Empty;
-            string value = string.Empty;
+            string cellError = string.Empty;
             // Header and unmatched rows are skipped. Errors from all other rows are concatenated
             // in grid order, and each row is also marked.
             foreach (UltraGridRow row in gvwValue.Rows)
@@ -871,19 +869,19 @@ namespace DbArchiveIndexMgr.Presentation
                     correctValue = UIFactory.GetCorrectValue(GetFieldType(row.Cells["FieldType"].Value).ToLower(), row.Cells["Value"].Text);
                     // Validation uses the row's field position within the type chosen in the
                     // combo, so the combo must have a selection before the grid is validated.
-                    value = DbQueryViewHelper.ValidateCurrentCell(correctValue, Convert.ToInt32(row.Cells["Position"].Value), cbxValue.SelectedItem.DataValue.ToString());
-                    if (!string.IsNullOrEmpty(value))
+                    cellError = DbQueryViewHelper.ValidateCurrentCell(correctValue, Convert.ToInt32(row.Cells["Position"].Value), cbxValue.SelectedItem.DataValue.ToString());
+                    if (!string.IsNullOrEmpty(cellError))
                     {
-                        value = FormatError(value, string.Format("{0}", row.Cells["FieldDisplayName"].Value));
+                        cellError = FormatError(cellError, string.Format("{0}", row.Cells["FieldDisplayName"].Value));
                         if (string.IsNullOrEmpty(error))
                         {
-                            error = value;
+                            error = cellError;
                         }
                         else
                         {
-                            error += value;
+                            error += cellError;
                         }
-                        ValidateCurrentCell(row, value);
+                        SetRowError(row, cellError);
                     }
                 }
 
@@ -896,7 +894,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         /// <param name="row"></param>
         /// <param name="error"></param>
-        private void ValidateCurrentCell(UltraGridRow row, string error)
+        private void SetRowError(UltraGridRow row, string error)
         {
             // The grid is always bound to a DataTable here, so each row's list object is a
             // DataRowView.
@@ -1170,12 +1168,12 @@ namespace DbArchiveIndexMgr.Presentation
                 {
                     correctErrorDescription = FormatError(correctErrorDescription, string.Format("{0}", ActiveRow.Cells["FieldDisplayName"].Value));
                     SetErrorDescription(correctErrorDescription);
-                    ValidateCurrentCell(ActiveRow, correctErrorDescription);
+                    SetRowError(ActiveRow, correctErrorDescription);
                 }
                 else
                 {
                     SetErrorDescription(string.Empty);
-                    ValidateCurrentCell(ActiveRow, string.Empty);
+                    SetRowError(ActiveRow, string.Empty);
                 }
             }
 
@@ -1288,8 +1286,8 @@ namespace DbArchiveIndexMgr.Presentation
                         e.Cancel = true;
                         if (grid.ActiveRow.HasNextSibling())
                         {
-                            UltraGridRow row2 = grid.ActiveRow.GetSibling(SiblingRow.Next);
-                            grid.ActiveCell = row2.Cells[1];
+                            UltraGridRow nextRow = grid.ActiveRow.GetSibling(SiblingRow.Next);
+                            grid.ActiveCell = nextRow.Cells[1];
                             grid.PerformAction(UltraGridAction.EnterEditMode, false, false);
                         }
                     } break;
@@ -1299,8 +1297,8 @@ namespace DbArchiveIndexMgr.Presentation
 
                         if (grid.ActiveRow.HasNextSibling())
                         {
-                            UltraGridRow row2 = grid.ActiveRow.GetSibling(SiblingRow.Next);
-                            grid.ActiveCell = row2.Cells[1];
+                            UltraGridRow nextRow = grid.ActiveRow.GetSibling(SiblingRow.Next);
+                            grid.ActiveCell = nextRow.Cells[1];
                             grid.PerformAction(UltraGridAction.EnterEditMode, false, false);
                         }
                     } break;
@@ -1392,8 +1390,7 @@ namespace DbArchiveIndexMgr.Presentation
             Top = RegEdit.GetSetting(REG_KEY, "Top", 100);
             Width = RegEdit.GetSetting(REG_KEY, "Width", 973);
             Height = RegEdit.GetSetting(REG_KEY, "Height", 654);
-            FormWindowState state = (FormWindowState)RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal);
-            WindowState = state;
+            WindowState = (FormWindowState)RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal);
         }
 
         private void DisplayForm_KeyUp(object sender, KeyEventArgs e)
@@ -1402,9 +1399,7 @@ namespace DbArchiveIndexMgr.Presentation
             // true.
             if ((int)e.KeyCode == (int)System.Windows.Forms.Keys.F1)
             {
-                String keyValue;
-                keyValue = e.KeyCode.ToString();
-                V1Common.HelpFile.GetHelp(this, "12", "", keyValue);
+                V1Common.HelpFile.GetHelp(this, "12", "", e.KeyCode.ToString());
                 e.Handled = true;
             }
         }
