@@ -54,7 +54,7 @@ namespace ZALBEREN.Infrastructure.BusinessLogic
         /// </summary>
         bool HasInheritFromRootEntityBC(Type typeDef)
         {
-            Type baseTypeDef = (typeDef.BaseType as Type).GetGenericTypeDefinition();
+            Type baseTypeDef = typeDef.BaseType.GetGenericTypeDefinition();
             if (baseTypeDef == rootEntityBCTypeDef)
                 return true;
 
