@@ -63,7 +63,7 @@ namespace DBQuery.BusinessLogic
 						// The BLOB field holds the numeric attachment handle; a non-numeric value
 						// leaves HBlob unchanged.
 						if ((field.FieldName.ToUpper() == "BLOB") 
-							&& (SystemUtil.IsNumberic(temp))) 
+							&& (SystemUtil.IsNumeric(temp))) 
 						{
 							doc.HBlob = System.Convert.ToInt32(temp);
 						}
@@ -525,9 +525,9 @@ namespace DBQuery.BusinessLogic
 			UpdateRows(_server, documentTypeHandle, documentSearchHandle, rowPosition);  
 		}
 
-		public int GetAnnotationSearchRows(int blogHandle)
+		public int GetAnnotationSearchRows(int blobHandle)
 		{
-			int annotationSearchHandle = GetAnnotationSearch(blogHandle); 
+			int annotationSearchHandle = GetAnnotationSearch(blobHandle); 
 			return _documentDac.GetNumSearchRows(_server, annotationSearchHandle);
 		}
 

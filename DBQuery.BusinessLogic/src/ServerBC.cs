@@ -62,7 +62,7 @@ namespace DBQuery.BusinessLogic
 		/// failReason is filled in by the data layer, so check it when the returned value shows the
 		/// logon failed.
 		/// </summary>
-		public int DbCSLogon1(int server, string username, string password, ref int failReason)
+		public int DbCSLogon(int server, string username, string password, ref int failReason)
 		{
 			return _dac.DbCSLogon(server, username, password, ref failReason);
 		}
@@ -218,7 +218,7 @@ namespace DBQuery.BusinessLogic
 			return _dac.FaxToTif(faxName, tifName);
 		}
          
-		public int MakeSureDirectoryPathExits(string path)
+		public int MakeSureDirectoryPathExists(string path)
 		{
 			return _dac.MakeSureDirectoryPathExists(path); 
 		}
@@ -245,7 +245,7 @@ namespace DBQuery.BusinessLogic
 
 		/// <summary>
 		/// Handles collect in the data layer's shared array until FaxMultipleBlob or
-		/// EmailMiltipleBlob sends them; call ClearBlobArray first to start a new batch.
+		/// EmailMultipleBlob sends them; call ClearBlobArray first to start a new batch.
 		/// </summary>
 		public void AddBlobToArray(int blobHandle)
 		{
@@ -264,7 +264,7 @@ namespace DBQuery.BusinessLogic
 							      username); 
 		}
 
-		public int EmailMiltipleBlob(int server, string contactAddress, string subject, 
+		public int EmailMultipleBlob(int server, string contactAddress, string subject, 
 										      string message, StringBuilder errBuffer)
 		{
 			return _dac.EMailMultipleBlob(server, contactAddress, subject, message, 

@@ -73,7 +73,7 @@ namespace DBQuery.Common
             return Math.Max(code, 0);
         }
 
-        public static bool IsNumberic(string value)
+        public static bool IsNumeric(string value)
         {
             return StringHelper.IsNumeric(value);
         }

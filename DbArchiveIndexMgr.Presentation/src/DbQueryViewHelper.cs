@@ -1216,7 +1216,7 @@ namespace DbArchiveIndexMgr.Presentation
 
             try
             {
-                new ServerBC().MakeSureDirectoryPathExits(local);
+                new ServerBC().MakeSureDirectoryPathExists(local);
             }
             catch
             {
