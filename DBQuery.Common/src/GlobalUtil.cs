@@ -33,17 +33,17 @@ namespace DBQuery.Common
         public static int GetTempPath(int bufferLen, StringBuilder buffer)
         {
             // Returns the length that the Win32 call gives back, or 0 when the call fails.
-            int tempPath = 0;
+            int length = 0;
             try
             {
-                tempPath = Win32Lib.GetTempPath(bufferLen, buffer);
+                length = Win32Lib.GetTempPath(bufferLen, buffer);
             }
             catch (Exception ex)
             {
                 // Throwing it again this way resets the stack trace to this line.
                 throw ex;
             }
-            return tempPath;
+            return length;
         }
         
         public static string AllocateTemporaryDirectory()
@@ -219,10 +219,10 @@ namespace DBQuery.Common
         {
             // Only files whose names start with "ema" in the folder of filePath are removed;
             // filePath is expected to end in a backslash.
-            string filepath = filePath + "ema*.*";
-            string folder = Path.GetDirectoryName(filepath);
+            string pattern = filePath + "ema*.*";
+            string folder = Path.GetDirectoryName(pattern);
             // A folder that does not exist counts as no matching files.
-            string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(filepath)) : new string[0];
+            string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(pattern)) : new string[0];
             if (files.Length > 0)
             {
                 foreach (string file in files)
@@ -239,10 +239,8 @@ namespace DBQuery.Common
         /// <returns></returns>
         public static int Asc(string c)
         {
-            int asc;
             // Only the first character counts, and an empty string throws.
-            asc = (int)c[0];
-            return asc;
+            return (int)c[0];
         }
 
         /// <summary>
@@ -363,8 +361,7 @@ namespace DBQuery.Common
         {
             // Tells the Win32 call the buffer holds 256 characters, so shortPath must have room
             // for at least that many.
-            uint nBufferLength = 256;
-            Win32Lib.GetShortPathName(longPath, shortPath, nBufferLength);
+            Win32Lib.GetShortPathName(longPath, shortPath, 256);
 
             return shortPath.ToString() ;
         }
@@ -391,21 +388,21 @@ namespace DBQuery.Common
         public static void ConvertTextToBitmap(string text, string fileName)
         {
             // Draws black 9pt Arial text 5 pixels in from the top left of a white 800 x 300 image.
-            System.Drawing.Color color = System.Drawing.Color.Black;
-            System.Drawing.Color color1 = System.Drawing.Color.White;
+            System.Drawing.Color textColor = System.Drawing.Color.Black;
+            System.Drawing.Color backColor = System.Drawing.Color.White;
             System.Drawing.Font font = new System.Drawing.Font("Arial", 9);
             System.Drawing.PointF point = new System.Drawing.PointF(5, 5);
             System.Drawing.Bitmap originBMP = new System.Drawing.Bitmap(800, 300);
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(originBMP);
-            System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color1);
-            System.Drawing.SolidBrush brush1 = new System.Drawing.SolidBrush(color);
-            g.FillRectangle(brush, 0, 0, 800, 300);
-            g.DrawString(text, font, brush1, point);
+            System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(backColor);
+            System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(textColor);
+            g.FillRectangle(backBrush, 0, 0, 800, 300);
+            g.DrawString(text, font, textBrush, point);
            
             // Save with only a file name writes the image in PNG format, whatever extension the
             // name has.
             originBMP.Save(fileName);
-            g.Dispose(); font.Dispose(); brush.Dispose(); brush1.Dispose(); originBMP.Dispose();
+            g.Dispose(); font.Dispose(); backBrush.Dispose(); textBrush.Dispose(); originBMP.Dispose();
 
         }
         /// <summary>
@@ -418,19 +415,19 @@ namespace DBQuery.Common
         public static Bitmap CreateGraphic(string text, int width, int height)
         {
 
-            System.Drawing.Color color = System.Drawing.Color.Black;
-            System.Drawing.Color color1 = System.Drawing.Color.White;
+            System.Drawing.Color textColor = System.Drawing.Color.Black;
+            System.Drawing.Color backColor = System.Drawing.Color.White;
             System.Drawing.Font font = new System.Drawing.Font("Arial", 9);
             System.Drawing.PointF point = new System.Drawing.PointF(5, 5);
             // The whole image is painted white. The caller owns the returned image and should
             // dispose it.
             System.Drawing.Bitmap originBMP = new System.Drawing.Bitmap(width, height);
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(originBMP);
-            System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color1);
-            System.Drawing.SolidBrush brush1 = new System.Drawing.SolidBrush(color);
-            g.FillRectangle(brush, 0, 0, width, height);
-            g.DrawString(text, font, brush1, point);
-            g.Dispose(); font.Dispose(); brush.Dispose(); brush1.Dispose();
+            System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(backColor);
+            System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(textColor);
+            g.FillRectangle(backBrush, 0, 0, width, height);
+            g.DrawString(text, font, textBrush, point);
+            g.Dispose(); font.Dispose(); backBrush.Dispose(); textBrush.Dispose();
 
             return originBMP;
 
@@ -441,9 +438,9 @@ namespace DBQuery.Common
         /// </summary>
         /// <param name="folder"></param>
         /// <param name="blob"></param>
-        /// <param name="extention"></param>
+        /// <param name="extension"></param>
         /// <returns></returns>
-        public static string GetBlobFileName(string folder, int blob, string extention)
+        public static string GetBlobFileName(string folder, int blob, string extension)
         {
             // Adds "(1)", "(2)" and so on until no file has that name; folder must end in a
             // separator and the extension must start with a dot, such as ".tif". Another process
@@ -454,11 +451,11 @@ namespace DBQuery.Common
             {
                 if (count == 0)
                 {
-                    fileName = folder + blob + extention;
+                    fileName = folder + blob + extension;
                 }
                 else
                 {
-                    fileName = folder + blob + "(" + count.ToString() + ")" + extention;
+                    fileName = folder + blob + "(" + count.ToString() + ")" + extension;
                 }
                 if (!File.Exists(fileName))
                 {
