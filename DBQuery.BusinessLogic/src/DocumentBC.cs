@@ -118,8 +118,7 @@ namespace DBQuery.BusinessLogic
 			// Deleted rows add null entries, so the list keeps one slot per fetched row.
 			for (int loop = 0; loop < searchCount - searchIndex; loop++) 
 			{ 
-                Document doc = GetDocument(docType, docTypeHandle, fetchNum, loop);
-				documents.Add(doc); 
+				documents.Add(GetDocument(docType, docTypeHandle, fetchNum, loop)); 
 			} 
 			
 			// The fetch buffer is freed only after all rows are read, because GetDocument reads
