@@ -63,7 +63,7 @@ namespace DBQuery.BusinessLogic
 						// The BLOB field holds the numeric attachment handle; a non-numeric value
 						// leaves HBlob unchanged.
 						if ((field.FieldName.ToUpper() == "BLOB") 
-							&& (SystemUtil.IsNumberic(temp))) 
+							&& (SystemUtil.IsNumeric(temp))) 
 						{
 							doc.HBlob = System.Convert.ToInt32(temp);
 						}
@@ -118,8 +118,7 @@ namespace DBQuery.BusinessLogic
 			// Deleted rows add null entries, so the list keeps one slot per fetched row.
 			for (int loop = 0; loop < searchCount - searchIndex; loop++) 
 			{ 
-                Document doc = GetDocument(docType, docTypeHandle, fetchNum, loop);
-				documents.Add(doc); 
+				documents.Add(GetDocument(docType, docTypeHandle, fetchNum, loop)); 
 			} 
 			
 			// The fetch buffer is freed only after all rows are read, because GetDocument reads
@@ -525,9 +524,9 @@ namespace DBQuery.BusinessLogic
 			UpdateRows(_server, documentTypeHandle, documentSearchHandle, rowPosition);  
 		}
 
-		public int GetAnnotationSearchRows(int blogHandle)
+		public int GetAnnotationSearchRows(int blobHandle)
 		{
-			int annotationSearchHandle = GetAnnotationSearch(blogHandle); 
+			int annotationSearchHandle = GetAnnotationSearch(blobHandle); 
 			return _documentDac.GetNumSearchRows(_server, annotationSearchHandle);
 		}
 
