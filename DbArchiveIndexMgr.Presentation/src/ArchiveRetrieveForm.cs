@@ -1,4 +1,3 @@
-using SyriRia = V1Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1234,12 +1233,12 @@ namespace DbArchiveIndexMgr.Presentation
             this.gvQueryResult.SaveLayout();
             if (this.WindowState == FormWindowState.Normal)
             {
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Left", this.Left);
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Top", this.Top);
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Width", this.Width);
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Height", this.Height);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Left", this.Left);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Top", this.Top);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Width", this.Width);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Height", this.Height);
             }
-            SyriRia.RegEdit.SaveSetting(REG_KEY, "State", (int)this.WindowState);
+            V1Common.RegEdit.SaveSetting(REG_KEY, "State", (int)this.WindowState);
         }
 
         /// <summary>
@@ -1248,11 +1247,11 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         protected override void LoadFormState()
         {
-            this.Left = SyriRia.RegEdit.GetSetting(REG_KEY, "Left", 200);
-            this.Top = SyriRia.RegEdit.GetSetting(REG_KEY, "Top", 150);
-            this.Width = SyriRia.RegEdit.GetSetting(REG_KEY, "Width", 958);
-            this.Height = SyriRia.RegEdit.GetSetting(REG_KEY, "Height", 517);
-            FormWindowState state = (FormWindowState)(SyriRia.RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal));
+            this.Left = V1Common.RegEdit.GetSetting(REG_KEY, "Left", 200);
+            this.Top = V1Common.RegEdit.GetSetting(REG_KEY, "Top", 150);
+            this.Width = V1Common.RegEdit.GetSetting(REG_KEY, "Width", 958);
+            this.Height = V1Common.RegEdit.GetSetting(REG_KEY, "Height", 517);
+            FormWindowState state = (FormWindowState)(V1Common.RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal));
             this.WindowState = state;
         }
         #endregion
@@ -1340,7 +1339,7 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 string s = e.KeyCode.ToString();
                 // Opens help topic "12", passing the key name "F1".
-                SyriRia.HelpFile.GetHelp(this, "12", "", s);
+                V1Common.HelpFile.GetHelp(this, "12", "", s);
                 e.Handled = true;
             }
         }
