@@ -625,7 +625,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         private void LoadQueryControls()
         {
-            int fieldIndex = _workingDocumentType.Fields.Count;
+            int fieldCount = _workingDocumentType.Fields.Count;
             int rowCount = new ServerBC().ArchiveRetrieveMaxRows();
 
             _rowcount = rowCount;
@@ -633,7 +633,7 @@ namespace DbArchiveIndexMgr.Presentation
             int index_x = 0;
             int index_y = 0;
 
-            for (int i = 0; i < fieldIndex; i++)
+            for (int i = 0; i < fieldCount; i++)
             {
                 SearchFieldPanel panel = new SearchFieldPanel(_workingDocumentType.Fields[i]);
                 panel.EnterKeyPressed += new OnEnterKeyPressed(panel_EnterKeyPressed);
@@ -641,7 +641,7 @@ namespace DbArchiveIndexMgr.Presentation
                 Infragistics.Win.Layout.GridBagConstraint gbc = new Infragistics.Win.Layout.GridBagConstraint();
                 panel.Padding = new Padding(2, 0, 25, 0);
 
-                if (i < fieldIndex)
+                if (i < fieldCount)
                 {
                     if (!_workingDocumentType.Fields[i].IsHidden && _workingDocumentType.Fields[i].FieldName != "FTS")
                     {
@@ -940,7 +940,7 @@ namespace DbArchiveIndexMgr.Presentation
                     {
                         newColumn = gvQueryResult.DisplayLayout.Bands[0].Columns.Add(field.FieldName, field.FieldDisplayName);
                         // This editor is used only for the decimal column type.
-                        Infragistics.Win.EditorWithMask MaskedDate = new Infragistics.Win.EditorWithMask();
+                        Infragistics.Win.EditorWithMask maskedDecimal = new Infragistics.Win.EditorWithMask();
 
                         if (field.FieldType.Equals(FIELD_TYPE_DATE))
                         {
@@ -954,8 +954,8 @@ namespace DbArchiveIndexMgr.Presentation
                         {
                             newColumn.EditorControl = this.txtCurrency;
                             newColumn.MaskDisplayMode = Infragistics.Win.UltraWinMaskedEdit.MaskMode.IncludeLiterals;
-                            MaskedDate.ExpectedType = typeof(decimal);
-                            newColumn.Editor = MaskedDate;
+                            maskedDecimal.ExpectedType = typeof(decimal);
+                            newColumn.Editor = maskedDecimal;
                         }
                         else if (field.FieldType.Equals(FIELD_TYPE_NUMBER))
                         {
@@ -1251,8 +1251,7 @@ namespace DbArchiveIndexMgr.Presentation
             this.Top = V1Common.RegEdit.GetSetting(REG_KEY, "Top", 150);
             this.Width = V1Common.RegEdit.GetSetting(REG_KEY, "Width", 958);
             this.Height = V1Common.RegEdit.GetSetting(REG_KEY, "Height", 517);
-            FormWindowState state = (FormWindowState)(V1Common.RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal));
-            this.WindowState = state;
+            this.WindowState = (FormWindowState)(V1Common.RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal));
         }
         #endregion
 
@@ -1337,9 +1336,8 @@ namespace DbArchiveIndexMgr.Presentation
         {
             if (e.KeyCode == Keys.F1)
             {
-                string s = e.KeyCode.ToString();
                 // Opens help topic "12", passing the key name "F1".
-                V1Common.HelpFile.GetHelp(this, "12", "", s);
+                V1Common.HelpFile.GetHelp(this, "12", "", e.KeyCode.ToString());
                 e.Handled = true;
             }
         }
