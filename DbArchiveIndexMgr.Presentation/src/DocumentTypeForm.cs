@@ -47,8 +47,7 @@ namespace DbArchiveIndexMgr.Presentation
 			//
 			InitializeComponent();
 
-            string strRootPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            configurationFile = ConfigurationManager.OpenExeConfiguration(strRootPath);
+            configurationFile = ConfigurationManager.OpenExeConfiguration(System.Reflection.Assembly.GetExecutingAssembly().Location);
             m_firstLoad = true;
 		}
 
@@ -416,8 +415,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         private void gvDocumentTypes_DoubleClickRow(object sender, DoubleClickRowEventArgs e)
         {
-            BusinessEntity.DocumentType documentType = e.Row.ListObject as BusinessEntity.DocumentType;
-            DisplayDocumentSearch(documentType);
+            DisplayDocumentSearch(e.Row.ListObject as BusinessEntity.DocumentType);
         }
 
         BusinessEntity.DocumentType _selectDocType;
@@ -433,9 +431,9 @@ namespace DbArchiveIndexMgr.Presentation
             }
         }
 
-        private void DisplayDocumentSearch(BusinessEntity.DocumentType selectedDocument)
+        private void DisplayDocumentSearch(BusinessEntity.DocumentType documentType)
         {
-            if (selectedDocument == null)
+            if (documentType == null)
             {
                 MessageBoxEx.ShowInformationMessage(MessageFactory.GetString("DocumentTypesForm_Unable_Access_DocumentType"));
                 return;
@@ -445,18 +443,18 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 // Passed by ref because the call may replace the object; Fields is read from
                 // whatever comes back.
-                _documentTypeBC.BuildDocumentType(DbQueryViewHelper._hServer, ref selectedDocument);
+                _documentTypeBC.BuildDocumentType(DbQueryViewHelper._hServer, ref documentType);
                 // A type with no fields gives an information message instead of an empty search
                 // screen.
-                if (selectedDocument.Fields.Count == 0)
+                if (documentType.Fields.Count == 0)
                 {
                     //Information Message
-                    MessageBoxEx.ShowInformationMessage(string.Format(MessageFactory.GetString("DocumentTypesForm_NoFields_Search"), selectedDocument.DocumentTypeDisplay),
+                    MessageBoxEx.ShowInformationMessage(string.Format(MessageFactory.GetString("DocumentTypesForm_NoFields_Search"), documentType.DocumentTypeDisplay),
                         MessageFactory.GetString("Document_Type_Search"));
                 }
                 else
                 {
-                    DisplayDocumentSearchScreen(selectedDocument);
+                    DisplayDocumentSearchScreen(documentType);
                 }
             }
             catch (Exception ex)
@@ -472,15 +470,15 @@ namespace DbArchiveIndexMgr.Presentation
         /// <summary>
         /// Display Document Search
         /// </summary>
-        private void DisplayDocumentSearchScreen(BusinessEntity.DocumentType selectedDocument)
+        private void DisplayDocumentSearchScreen(BusinessEntity.DocumentType documentType)
         {
             ArchiveRetrieveForm archiveRetrieveForm = new ArchiveRetrieveForm();
             //Pass current environment to search screen
             archiveRetrieveForm.m_runningEvn = this.m_runningEvn;
 
-            archiveRetrieveForm.DocumentType = selectedDocument;
+            archiveRetrieveForm.DocumentType = documentType;
 
-            archiveRetrieveForm.Text = string.Format("{0} - {1}", MessageFactory.GetString("Find_From_Document_Type"), selectedDocument.DocumentTypeDisplay);
+            archiveRetrieveForm.Text = string.Format("{0} - {1}", MessageFactory.GetString("Find_From_Document_Type"), documentType.DocumentTypeDisplay);
 
             // Modal, so this form waits until the search screen is closed.
             archiveRetrieveForm.ShowDialog();
@@ -495,8 +493,7 @@ namespace DbArchiveIndexMgr.Presentation
                 return;
             }
 
-            BusinessEntity.DocumentType selectedDocument = gvDocumentTypes.ActiveRow.ListObject as BusinessEntity.DocumentType;
-            DisplayDocumentSearch(selectedDocument);
+            DisplayDocumentSearch(gvDocumentTypes.ActiveRow.ListObject as BusinessEntity.DocumentType);
         }
 		#endregion
 
@@ -569,10 +566,8 @@ namespace DbArchiveIndexMgr.Presentation
             this.Height = V1Common.RegEdit.GetSetting(
                 @"HKEY_CURRENT_USER\Software\Example Vendor\DbArchiveIndexManager\DocumentTypeForm", "Height", 569);
 
-            FormWindowState state = (FormWindowState)V1Common.RegEdit.GetSetting(
+            this.WindowState = (FormWindowState)V1Common.RegEdit.GetSetting(
                 @"HKEY_CURRENT_USER\Software\Example Vendor\DbArchiveIndexManager\DocumentTypeForm", "State", (int)FormWindowState.Normal);
-
-            this.WindowState = state;
         }
 
         #endregion
