@@ -1,4 +1,3 @@
-using SyriRia = V1Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -626,7 +625,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         private void LoadQueryControls()
         {
-            int fieldIndex = _workingDocumentType.Fields.Count;
+            int fieldCount = _workingDocumentType.Fields.Count;
             int rowCount = new ServerBC().ArchiveRetrieveMaxRows();
 
             _rowcount = rowCount;
@@ -634,7 +633,7 @@ namespace DbArchiveIndexMgr.Presentation
             int index_x = 0;
             int index_y = 0;
 
-            for (int i = 0; i < fieldIndex; i++)
+            for (int i = 0; i < fieldCount; i++)
             {
                 SearchFieldPanel panel = new SearchFieldPanel(_workingDocumentType.Fields[i]);
                 panel.EnterKeyPressed += new OnEnterKeyPressed(panel_EnterKeyPressed);
@@ -642,7 +641,7 @@ namespace DbArchiveIndexMgr.Presentation
                 Infragistics.Win.Layout.GridBagConstraint gbc = new Infragistics.Win.Layout.GridBagConstraint();
                 panel.Padding = new Padding(2, 0, 25, 0);
 
-                if (i < fieldIndex)
+                if (i < fieldCount)
                 {
                     if (!_workingDocumentType.Fields[i].IsHidden && _workingDocumentType.Fields[i].FieldName != "FTS")
                     {
@@ -941,7 +940,7 @@ namespace DbArchiveIndexMgr.Presentation
                     {
                         newColumn = gvQueryResult.DisplayLayout.Bands[0].Columns.Add(field.FieldName, field.FieldDisplayName);
                         // This editor is used only for the decimal column type.
-                        Infragistics.Win.EditorWithMask MaskedDate = new Infragistics.Win.EditorWithMask();
+                        Infragistics.Win.EditorWithMask maskedDecimal = new Infragistics.Win.EditorWithMask();
 
                         if (field.FieldType.Equals(FIELD_TYPE_DATE))
                         {
@@ -955,8 +954,8 @@ namespace DbArchiveIndexMgr.Presentation
                         {
                             newColumn.EditorControl = this.txtCurrency;
                             newColumn.MaskDisplayMode = Infragistics.Win.UltraWinMaskedEdit.MaskMode.IncludeLiterals;
-                            MaskedDate.ExpectedType = typeof(decimal);
-                            newColumn.Editor = MaskedDate;
+                            maskedDecimal.ExpectedType = typeof(decimal);
+                            newColumn.Editor = maskedDecimal;
                         }
                         else if (field.FieldType.Equals(FIELD_TYPE_NUMBER))
                         {
@@ -1234,12 +1233,12 @@ namespace DbArchiveIndexMgr.Presentation
             this.gvQueryResult.SaveLayout();
             if (this.WindowState == FormWindowState.Normal)
             {
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Left", this.Left);
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Top", this.Top);
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Width", this.Width);
-                SyriRia.RegEdit.SaveSetting(REG_KEY, "Height", this.Height);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Left", this.Left);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Top", this.Top);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Width", this.Width);
+                V1Common.RegEdit.SaveSetting(REG_KEY, "Height", this.Height);
             }
-            SyriRia.RegEdit.SaveSetting(REG_KEY, "State", (int)this.WindowState);
+            V1Common.RegEdit.SaveSetting(REG_KEY, "State", (int)this.WindowState);
         }
 
         /// <summary>
@@ -1248,12 +1247,11 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         protected override void LoadFormState()
         {
-            this.Left = SyriRia.RegEdit.GetSetting(REG_KEY, "Left", 200);
-            this.Top = SyriRia.RegEdit.GetSetting(REG_KEY, "Top", 150);
-            this.Width = SyriRia.RegEdit.GetSetting(REG_KEY, "Width", 958);
-            this.Height = SyriRia.RegEdit.GetSetting(REG_KEY, "Height", 517);
-            FormWindowState state = (FormWindowState)(SyriRia.RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal));
-            this.WindowState = state;
+            this.Left = V1Common.RegEdit.GetSetting(REG_KEY, "Left", 200);
+            this.Top = V1Common.RegEdit.GetSetting(REG_KEY, "Top", 150);
+            this.Width = V1Common.RegEdit.GetSetting(REG_KEY, "Width", 958);
+            this.Height = V1Common.RegEdit.GetSetting(REG_KEY, "Height", 517);
+            this.WindowState = (FormWindowState)(V1Common.RegEdit.GetSetting(REG_KEY, "State", (int)FormWindowState.Normal));
         }
         #endregion
 
@@ -1338,9 +1336,8 @@ namespace DbArchiveIndexMgr.Presentation
         {
             if (e.KeyCode == Keys.F1)
             {
-                string s = e.KeyCode.ToString();
                 // Opens help topic "12", passing the key name "F1".
-                SyriRia.HelpFile.GetHelp(this, "12", "", s);
+                V1Common.HelpFile.GetHelp(this, "12", "", e.KeyCode.ToString());
                 e.Handled = true;
             }
         }
