@@ -21,7 +21,7 @@ namespace DBQuery.BusinessEntity
         private String _query;
         private bool _isSystem;
         private bool _isHidden;
-        private FieldValue _fielValue;
+        private FieldValue _fieldValue;
 
         /*! \property FieldNum
          *  \brief Setter and getter for the _fieldNum.
@@ -126,12 +126,12 @@ namespace DBQuery.BusinessEntity
         }
 
         /*! \property Value
-         *  \brief Setter and getter for the _fielValue.
+         *  \brief Setter and getter for the _fieldValue.
          ****/
         public FieldValue Value
         {
-            get { return _fielValue; }
-            set { _fielValue = value; }
+            get { return _fieldValue; }
+            set { _fieldValue = value; }
         }
 
         /*! \brief Creates a new field object, a copy of this one.
@@ -139,8 +139,7 @@ namespace DBQuery.BusinessEntity
          ****/
         public Field CreateNew()
         {
-            Field fildValue = (Field)MemberwiseClone();
-            return fildValue;
+            return (Field)MemberwiseClone();
         }
     }
 }

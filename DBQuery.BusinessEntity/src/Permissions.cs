@@ -16,10 +16,10 @@ namespace DBQuery.BusinessEntity
             // GetNames returns names in enum value order, so ViewDocument is at index 0.
             foreach (string  temp in System.Enum.GetNames(typeof(PermissionType)))
             {
-                Permission da = new Permission();
-                da.PermissionName = temp;
-                da.Value = false;
-                this.Add(da);
+                Permission permission = new Permission();
+                permission.PermissionName = temp;
+                permission.Value = false;
+                this.Add(permission);
             }
         }
 
@@ -31,18 +31,18 @@ namespace DBQuery.BusinessEntity
         {
             get
             {
-                Permission da = null;
+                Permission permission = null;
 
                 foreach (Permission temp in this)
                 {
                     if(temp.PermissionName == name)
                     {
-                        da = temp;
+                        permission = temp;
                         break;
                     }
                 }
 
-                return da;
+                return permission;
             }
         }
     }
