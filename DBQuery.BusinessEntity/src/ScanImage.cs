@@ -66,39 +66,39 @@ namespace DBQuery.BusinessEntity
             set { _backFilePath = value; }
         }
 
-        /*! \property FrontRotaion
+        /*! \property FrontRotation
          *  \brief Setter and getter for the _frontRotation. File orientation for the front
          *         image
          ****/
-        public Int32 FrontRotaion
+        public Int32 FrontRotation
         {
             get { return _frontRotation; }
             set { _frontRotation = value; }
         }
 
-        /*! \property BackRotaion
+        /*! \property BackRotation
          *  \brief Setter and getter for the _backRotation. File orientation for the back
          *         image
          ****/
-        public Int32 BackRotaion
+        public Int32 BackRotation
         {
             get { return _backRotation; }
             set { _backRotation = value; }
         }
 
-        /*! \property DLOriginalFrontRotaion
+        /*! \property DLOriginalFrontRotation
          *  \brief Setter and getter for the _dlOriginalFrontRotation. Original rotation for front driver license image
          ****/
-        public Int32 DLOriginalFrontRotaion
+        public Int32 DLOriginalFrontRotation
         {
             get { return _dlOriginalFrontRotation; }
             set { _dlOriginalFrontRotation = value; }
         }
 
-        /*! \property DLOriginalBackRotaion
+        /*! \property DLOriginalBackRotation
          *  \brief Setter and getter for the _dlOriginalBackRotation. Original rotation for back driver license image
          ****/
-        public Int32 DLOriginalBackRotaion
+        public Int32 DLOriginalBackRotation
         {
             get { return _dlOriginalBackRotation; }
             set { _dlOriginalBackRotation = value; }
