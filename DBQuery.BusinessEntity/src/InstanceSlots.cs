@@ -16,19 +16,19 @@ namespace DBQuery.BusinessEntity
 
         /*! \brief Constructor.
          ****/
-        public InstanceSlots(String slotFree)
+        public InstanceSlots(String slotString)
         {
             // 122 - 97 + 1 = 26 entries.
             _instSlots = new bool[(_ascRangeTo - _ascRangeFrom) + 1];
 
-            char[] freeslot = slotFree.ToCharArray();
+            char[] slotLetters = slotString.ToCharArray();
             Int32 slot = 0;
 
             // The first character is skipped, so it never marks a slot. Only the characters after
             // it are treated as letters of slots in use.
-            for (Int32 i = 1; i < freeslot.Length; i++) // start from the second character
+            for (Int32 i = 1; i < slotLetters.Length; i++) // start from the second character
             {
-                slot = (Int32)freeslot[i];
+                slot = (Int32)slotLetters[i];
                 // Any character outside 'a' to 'z' gives an index out of range and throws. For
                 // example, 'A' gives 65 - 97 = -32.
                 _instSlots[slot - _ascRangeFrom] = true;
