@@ -16,7 +16,7 @@ namespace DbImageViewer
         #region properties
 
         public event AnnotationCreated AnnotationCreated = null;
-        public event AnnotationCreated AnnotationDeleted = null;
+        public event AnnotationDeleted AnnotationDeleted = null;
         public event AnnotationEdited AnnotationEdited = null; // a client event delegate to pass to clients of the uctlimageviewer class
         public event AnnotationSelected AnnotationSelected = null;
         public event AnnotationDoubleClicked AnnotationDoubleClicked = null;
