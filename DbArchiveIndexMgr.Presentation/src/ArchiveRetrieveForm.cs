@@ -584,7 +584,7 @@ namespace DbArchiveIndexMgr.Presentation
             if (_workingDocumentType.DocumentsQuery.DocumentMatched > 0)
             {
                 MakeColumns();
-                PoppulateViewData();
+                PopulateViewData();
 
                 sbArchive.Panels["status_TotalMatched"].Text = string.Format(MessageFactory.GetString("Total_document_matched"), _workingDocumentType.DocumentsQuery.DocumentMatched);
                 // CurrentRangeStart is zero-based but shown one-based. Start 0 with end 50
@@ -857,7 +857,7 @@ namespace DbArchiveIndexMgr.Presentation
                     NavigationBarEnable(false);
                 }
 
-                ConfigurateFiltering();
+                ConfigureFiltering();
             }
             catch (Exception ex)
             {
@@ -880,7 +880,7 @@ namespace DbArchiveIndexMgr.Presentation
         /// Grid row filtering is offered only when there are matches, extended results are
         /// permitted, a row limit is set (not -1) and the match count does not exceed that limit.
         /// </summary>
-        private void ConfigurateFiltering()
+        private void ConfigureFiltering()
         {
             if (_workingDocumentType.DocumentsQuery.DocumentMatched > 0 && ConstantData.PermitExtendedResult && 
                                 ConstantData.MaximumRows != -1)
@@ -995,7 +995,7 @@ namespace DbArchiveIndexMgr.Presentation
             }
         }
 
-        private void PoppulateViewData()
+        private void PopulateViewData()
         {
             dsArchive.Rows.Clear();
             Infragistics.Win.UltraWinDataSource.UltraDataRow row;
@@ -1084,7 +1084,7 @@ namespace DbArchiveIndexMgr.Presentation
 
             ResetDocumentQuery();
             SetDisplayInitialSearch();
-            ConfigurateFiltering();
+            ConfigureFiltering();
         }
 
         /// <summary>
@@ -1190,7 +1190,7 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 ViewSelectedDocument();
             }
-            else if (e.KeyChar == 27)
+            else if (e.KeyChar == (char)Keys.Escape)
             {
                 this.Close();
             }

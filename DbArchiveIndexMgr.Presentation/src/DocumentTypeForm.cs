@@ -403,11 +403,11 @@ namespace DbArchiveIndexMgr.Presentation
         {
             // Enter (13) searches the row tracked by AfterSelectChange and Escape (27) closes the
             // form. With no selection yet, the null row leads to the "unable to access" message.
-            if (e.KeyChar == 13)		//Query
+            if (e.KeyChar == (char)Keys.Enter)		//Query
             {
                 DisplayDocumentSearch(this._selectDocType);
             }
-            else if (e.KeyChar == 27)		//Close
+            else if (e.KeyChar == (char)Keys.Escape)		//Close
             {
                 Close();
             }
