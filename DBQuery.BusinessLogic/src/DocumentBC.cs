@@ -295,7 +295,7 @@ namespace DBQuery.BusinessLogic
 			// A document type handle is taken for this refresh and released below on every path.
 			hDocumentType = _documentTypeDac.GetDocumentType(_server, docType.Position); 
 
-			// Reset / invlaidate Search Doc in the View 
+			// Reset / invalidate Search Doc in the View 
  
 			docType.DocumentsBuffer.ResetDocSearch();   
 
