@@ -47,7 +47,7 @@ namespace DbArchiveIndexMgr.Presentation
         public static bool _queryInProcess = false;
         public static bool _faxInProcess = false;
         public static bool _mailInProcess = false;
-        public static bool _frintInProcess = false;
+        public static bool _printInProcess = false;
         public static bool _tagExportInProcess = false;
         public static bool _saveAsInProcess = false;
         public static bool _pageSetupInProcess = false;
