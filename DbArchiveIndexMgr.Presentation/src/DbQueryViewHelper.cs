@@ -107,8 +107,8 @@ namespace DbArchiveIndexMgr.Presentation
 
         public static bool DbLIAuthenticationProcess()
         {
-            bool fown = false;
-            String screws = "";
+            bool connected = false;
+            String error = "";
 
             try
             {
@@ -124,20 +124,20 @@ namespace DbArchiveIndexMgr.Presentation
 
                 // An error text from the login service is shown as it is, under the "DbLogin
                 // Authenticate" title.
-                fown = m_dblilogon.Connect(serverName, serverPort, 1543, 0x40000303, ref screws);
+                connected = m_dblilogon.Connect(serverName, serverPort, 1543, 0x40000303, ref error);
 
-                if (!fown)
+                if (!connected)
                 {
-                    MessageBoxEx.ShowErrorMessage(screws, "DbLogin Authenticate");
+                    MessageBoxEx.ShowErrorMessage(error, "DbLogin Authenticate");
                     return false;
                 }
 
                 // An empty error text from GrantSession fails without a message.
-                if (!m_dblilogon.GrantSession(string.Empty, string.Empty, null, true, ref screws))
+                if (!m_dblilogon.GrantSession(string.Empty, string.Empty, null, true, ref error))
                 {
-                    if (screws != "")
+                    if (error != "")
                     {
-                        MessageBoxEx.ShowErrorMessage(screws, "DbLogin Authenticate");
+                        MessageBoxEx.ShowErrorMessage(error, "DbLogin Authenticate");
                     }
                     return false;
                 }
@@ -1362,7 +1362,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         private static int GetBlobMineList(int server, string cacheName, StringBuilder err)
         {
-            int ursLength;
+            int returnCode;
 
             // An empty cache name always asks the server. Otherwise an existing cache file is
             // read, with the server as fallback when the read fails. When there is no file, the
@@ -1375,8 +1375,8 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 if (File.Exists(cacheName))
                 {                    
-                    ursLength = _serverBC.EReadMineArrayFile(cacheName);
-                    if (ursLength < 0)
+                    returnCode = _serverBC.EReadMineArrayFile(cacheName);
+                    if (returnCode < 0)
                     {
                         return _serverBC.GetBlobMineArray(server, err);
                     }
@@ -1384,13 +1384,13 @@ namespace DbArchiveIndexMgr.Presentation
                 }
                 else
                 {                    
-                    ursLength = _serverBC.GetBlobMineArray(server, err);
-                    if (ursLength > 0)
+                    returnCode = _serverBC.GetBlobMineArray(server, err);
+                    if (returnCode > 0)
                     {
                         _serverBC.EWriteMineArrayFile(cacheName, err);
                     }
                 }
-                return ursLength;
+                return returnCode;
             }
         }
 
@@ -1673,7 +1673,7 @@ namespace DbArchiveIndexMgr.Presentation
             string docTypeName = string.Empty;
             string fieldName = string.Empty;
             string queryString = string.Empty;
-            int tagQueryts = 0;
+            int tagQueryResult = 0;
 
             GetQueryParametersCollection(args, ref fieldNames, ref fieldOPs, ref fieldValues);
             GetQueryParametersSingle(args, ref docTypeName, ref fieldName, ref queryString);
@@ -1693,9 +1693,9 @@ namespace DbArchiveIndexMgr.Presentation
             }
             else if (fieldNames.Count > 0)
             {
-                tagQueryts = TagQueryFunctionality(_hServer, docTypeName, fieldNames, fieldOPs, fieldValues);
+                tagQueryResult = TagQueryFunctionality(_hServer, docTypeName, fieldNames, fieldOPs, fieldValues);
 
-                switch (tagQueryts)
+                switch (tagQueryResult)
                 {
                     case -2: //no search fields given
                         if (!DocTypeQueryFunctionality(_hServer, docTypeName))
@@ -1843,10 +1843,10 @@ namespace DbArchiveIndexMgr.Presentation
             StringBuilder msg = new StringBuilder(256);
 
             StringBuilder ext = new StringBuilder(32);
-            int x = 0;
+            int extIdx = 0;
 
             StringBuilder mn = new StringBuilder(32);
-            int i = 0;
+            int mineIdx = 0;
             int tpos = 0;
 
             r = GetBlobMineList(_hServer, string.Empty, msg);
@@ -1860,9 +1860,9 @@ namespace DbArchiveIndexMgr.Presentation
                 err = MessageFactory.GetString("Mine_Entry_Not_Found");
             }
 
-            x = _serverBC.GetExtnFromBlobType(blobType, ext);
+            extIdx = _serverBC.GetExtnFromBlobType(blobType, ext);
 
-            if (x == -1)
+            if (extIdx == -1)
             {
                 err = MessageFactory.GetString("Mine_Entry_Not_For_Selected_Blob");
             }
@@ -1878,15 +1878,15 @@ namespace DbArchiveIndexMgr.Presentation
                 extn = ext.ToString();
             }
 
-            i = _serverBC.GetBMSName(x, mn);
+            mineIdx = _serverBC.GetBMSName(extIdx, mn);
 
 
-            if (i <= 0)
+            if (mineIdx <= 0)
             {
                 err = MessageFactory.GetString("Mine_Unable_Detemine");
             }
 
-            mine = mn.ToString().Substring(0, Math.Max(i, 0));
+            mine = mn.ToString().Substring(0, Math.Max(mineIdx, 0));
 
             if (extn.ToUpper() == ".JFIF")
             {
@@ -1902,19 +1902,19 @@ namespace DbArchiveIndexMgr.Presentation
         /// Starts a new instance of this program (under the same runtime host, if any) and returns
         /// its slot once it has registered it; "" when it does not within 30 seconds.
         /// </summary>
-        private static string LoadDbQueryInstance(string slogRegName,DBQuery.BusinessEntity.Server serverInfo, string oldSlotRegName)
+        private static string LoadDbQueryInstance(string slotRegName,DBQuery.BusinessEntity.Server serverInfo, string oldSlotRegName)
         {                        
             string host = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             System.Diagnostics.ProcessStartInfo start = host == Application.ExecutablePath
                 ? new System.Diagnostics.ProcessStartInfo(host) : new System.Diagnostics.ProcessStartInfo(host, "\"" + Application.ExecutablePath + "\"");
             start.UseShellExecute = false;
             System.Diagnostics.Process instance = System.Diagnostics.Process.Start(start);
-            for (int wait = 0; wait < 300 && string.IsNullOrEmpty(slogRegName) && !instance.HasExited; wait++)
+            for (int wait = 0; wait < 300 && string.IsNullOrEmpty(slotRegName) && !instance.HasExited; wait++)
             {
                 System.Threading.Thread.Sleep(100);
-                slogRegName = _serverBC.InstanceSlotOf(instance.Id);
+                slotRegName = _serverBC.InstanceSlotOf(instance.Id);
             }
-            return slogRegName;
+            return slotRegName;
         }
 
         /// <summary>
@@ -2071,12 +2071,12 @@ namespace DbArchiveIndexMgr.Presentation
         }
 
         /// <summary>
-        /// Query types 1 to 8 and 13 count as numeric. Dates, strings and type 12 do not.
+        /// Field types 1 to 8 and 13 count as numeric. Dates, strings and type 12 do not.
         /// </summary>
-        public static bool IsNumericType(int queryType)
+        public static bool IsNumericType(int fieldType)
         {
             bool ret = false;
-            switch (queryType)
+            switch (fieldType)
             {  
                 case 1:
                 case 2:
@@ -2100,10 +2100,10 @@ namespace DbArchiveIndexMgr.Presentation
         /// Integer-like types are shown as Double, type 12 as int, 10 and 11 as DateTime and 8 as
         /// Single. Anything else is string.
         /// </summary>
-        public static Type MapFieldToType(int queryType)
+        public static Type MapFieldToType(int fieldType)
         {
             Type type = null;
-            switch (queryType)
+            switch (fieldType)
             {  
                 case 9:
                     type = typeof(string);
