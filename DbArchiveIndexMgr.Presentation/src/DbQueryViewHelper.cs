@@ -792,8 +792,7 @@ namespace DbArchiveIndexMgr.Presentation
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Currency_Search_Field"), field.FieldDisplayName));
                         return;
                     }
-                    int iField = Convert.ToInt32(field.Query);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, iField);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToInt32(field.Query));
                     break;
                 case 8:
                     if (!field.Query.IsNumeric())
@@ -826,8 +825,7 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     _localServerBC = new ServerBC();
                     // A date query is sent as the server's integer date number, not as text.
-                    int dt = _localServerBC.GetDirectDate(Convert.ToDateTime(field.Query));
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, dt);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, _localServerBC.GetDirectDate(Convert.ToDateTime(field.Query)));
                     break;
             };
         }
@@ -947,8 +945,8 @@ namespace DbArchiveIndexMgr.Presentation
 
                     // Dates are compared as server date numbers, so the swap below orders them the
                     // same way the server does.
-                    iLowValue = new ServerBC().GetDirectDate(Convert.ToDateTime(dateVal1));
-                    iHighValue = new ServerBC().GetDirectDate(Convert.ToDateTime(dateVal2));
+                    iLowValue = new ServerBC().GetDirectDate(dateVal1);
+                    iHighValue = new ServerBC().GetDirectDate(dateVal2);
                     if (iLowValue > iHighValue)
                     {
                         int tempdtVal = iLowValue;
@@ -1350,7 +1348,7 @@ namespace DbArchiveIndexMgr.Presentation
             tagBlock.AppendLine(currentDocumentType.DocumentTypeName);
             for (int i = 0; i < currentDocumentType.Fields.Count; i++)
             {
-                fieldName = ((Field)currentDocumentType.Fields[i]).FieldName;
+                fieldName = currentDocumentType.Fields[i].FieldName;
                 if (fieldName != "FTS")
                 {
                     fieldValue = selectedDocument.FieldValues[i].Value;
@@ -2152,9 +2150,7 @@ namespace DbArchiveIndexMgr.Presentation
             //Check if the fieldName is valid (exists before the field is chanaged in the grid)
             int rfs = RfsFromName(docTypeName);
 
-            string result = _serverBC.TestFieldValidExNew(rfs, position, value, true); 
-
-            return result;
+            return _serverBC.TestFieldValidExNew(rfs, position, value, true);
         }
 
         public static int RfsFromName(string dn)
