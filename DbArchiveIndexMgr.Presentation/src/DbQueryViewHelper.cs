@@ -757,7 +757,7 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //string field
-                if (field.FieldType == 9)
+                if (field.FieldType == ConstantData.FT_STRING)
                 {
                     new DocumentBC(_hServer).DbCSAddStringSearchRequestOperation(hDocumentType, request, fieldIndex, field);
                     fieldIndex++;
@@ -765,7 +765,7 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //handle in range search case
-                if (field.QueryType == 10)
+                if (field.QueryType == (int)SearchOperations.SO_INRANGE)
                 {
                     ProcessInRangeSearch(hDocumentType, request, fieldIndex, field);
                 }
@@ -786,7 +786,7 @@ namespace DbArchiveIndexMgr.Presentation
             // field. The rest of the search is still built.
             switch (field.FieldType)
             {
-                case 13:
+                case ConstantData.FT_CURRENCY:
                     if (!field.Query.IsNumeric())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Currency_Search_Field"), field.FieldDisplayName));
@@ -794,7 +794,7 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToInt32(field.Query));
                     break;
-                case 8:
+                case ConstantData.FT_FLOATING_POINT:
                     if (!field.Query.IsNumeric())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -802,14 +802,14 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToDouble(field.Query));
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 12:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_BLOB:
                     if (!field.Query.IsNumeric())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -817,7 +817,7 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToInt32(field.Query));
                     break;
-                case 10:
+                case ConstantData.FT_DATE:
                     if (!field.Query.IsDate())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Date_Search_Field"), field.FieldDisplayName));
@@ -845,7 +845,7 @@ namespace DbArchiveIndexMgr.Presentation
 
             switch (field.FieldType)
             {
-                case 13:
+                case ConstantData.FT_CURRENCY:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Currency_Search_Field"), field.FieldDisplayName));
@@ -868,13 +868,13 @@ namespace DbArchiveIndexMgr.Presentation
                         iHighValue = tempVal;
                     }
 
-                    // A range becomes two operations on the same field: operation 5 with the low
-                    // bound and operation 3 with the high bound.
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, iLowValue);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, iHighValue);
+                    // A range becomes two operations on the same field: SO_GE with the low
+                    // bound and SO_LE with the high bound.
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, iLowValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, iHighValue);
 
                     break;
-                case 8:
+                case ConstantData.FT_FLOATING_POINT:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -894,17 +894,17 @@ namespace DbArchiveIndexMgr.Presentation
                         dHighValue = tempdVal;
                     }
 
-                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, dLowValue);
-                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, dHighValue);
+                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, dLowValue);
+                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, dHighValue);
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 12:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_BLOB:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -925,10 +925,10 @@ namespace DbArchiveIndexMgr.Presentation
                         iHighValue = tempVal;
                     }
 
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, iLowValue);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, iHighValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, iLowValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, iHighValue);
                     break;
-                case 10:
+                case ConstantData.FT_DATE:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Date_Search_Field"), field.FieldDisplayName));
@@ -954,8 +954,8 @@ namespace DbArchiveIndexMgr.Presentation
                         iHighValue = tempdtVal;
                     }
 
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, iLowValue);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, iHighValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, iLowValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, iHighValue);
 
                     break;
             }
@@ -1002,29 +1002,29 @@ namespace DbArchiveIndexMgr.Presentation
             // 10, 12 and any type from 1000 up open in the embedded viewer when the
             // "Display/Container" setting is true, and otherwise in the external program for the
             // file type.
-            if (_blobType == -2147483393 ||
-                _blobType == -2147483391 ||
-                _blobType == 1 ||
-                _blobType == 2 ||
-                _blobType == 11 ||
-                _blobType == 4 ||
-                _blobType == -2147483392 ||
-                _blobType == -2147483644)
+            if (_blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_DL) ||
+                _blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_JL) ||
+                _blobType == ConstantData.BT_PCL ||
+                _blobType == ConstantData.BT_TIF ||
+                _blobType == ConstantData.BT_JPG ||
+                _blobType == ConstantData.BT_FAX ||
+                _blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_FL) ||
+                _blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_FAX))
             {
                 OpenImageViewerWithDocument(server, selectedDocType, selectedDoc, _blobType);
                 return;
             }
 
-            if (_blobType == 3)
+            if (_blobType == ConstantData.BT_TEXT)
             {
                 OpenTextAnalysingViewer(selectedDocType, selectedDoc, _blobType);
                 return;
             }
 
-            if (_blobType == 8 ||
-                _blobType == 12 ||
-                _blobType == 10 ||
-                _blobType == 9)
+            if (_blobType == ConstantData.BT_PDF ||
+                _blobType == ConstantData.BT_CPCL ||
+                _blobType == ConstantData.BT_XML ||
+                _blobType == ConstantData.BT_HTML)
                 {
                     if (_viewMode)
                     {//embedded viewer 
@@ -1084,9 +1084,9 @@ namespace DbArchiveIndexMgr.Presentation
                 // Type 12 blobs are converted to type 8 first. A return of 0 means no pages and -1
                 // means the blob could not be read. Both end in the error message shown in the
                 // catch.
-                if (blobType == 12)
+                if (blobType == ConstantData.BT_CPCL)
                 {
-                    _returnCode = _docBC.ConvertBlob(server, selectedDoc.HBlob, 8, 0);
+                    _returnCode = _docBC.ConvertBlob(server, selectedDoc.HBlob, ConstantData.BT_PDF, 0);
 
                     if (_returnCode <= 0)
                     {
@@ -1107,13 +1107,13 @@ namespace DbArchiveIndexMgr.Presentation
 
                 // Types 8 and 12 open as PDF, 9 as HTML and 10 as XML. Types from 1000 up get
                 // their extension from the server's MIME list.
-                if (blobType == 8 || blobType == 12)
+                if (blobType == ConstantData.BT_PDF || blobType == ConstantData.BT_CPCL)
                     extension = ".pdf";
-                else if (blobType == 9)
+                else if (blobType == ConstantData.BT_HTML)
                     extension = ".html";
-                else if (blobType == 10)
+                else if (blobType == ConstantData.BT_XML)
                     extension = ".xml";
-                else if (blobType == 3)
+                else if (blobType == ConstantData.BT_TEXT)
                     extension = ".txt";
                 else if (blobType >= 1000)
                 {
@@ -1132,7 +1132,7 @@ namespace DbArchiveIndexMgr.Presentation
                 //get local file name
                 _localBlobFile = GlobalUtil.GetBlobFileName(_localBlobDir, selectedDoc.HBlob, extension);
 
-                if (blobType == 12)
+                if (blobType == ConstantData.BT_CPCL)
                 {
                     if (!GrabFile(server, selectedDoc.HBlob, blobType, _localBlobFile, _localBlobDir))
                     {
@@ -1144,7 +1144,7 @@ namespace DbArchiveIndexMgr.Presentation
                     throw new Exception(MessageFactory.GetString("Unable_Get_Document"));
                 }
 
-                n_rtnValue = new ServerBC().ShellExecute(0, "open", _localBlobFile, 0, "", 5);
+                n_rtnValue = new ServerBC().ShellExecute(0, "open", _localBlobFile, 0, "", ConstantData.SW_SHOW);
                 // ShellExecute returns a value above 32 on success. Values of 32 or less are
                 // errors.
                 if (n_rtnValue <= 32)
@@ -1180,17 +1180,17 @@ namespace DbArchiveIndexMgr.Presentation
 
             // The blob type decides which page format the blob is converted to before it is
             // written to the file.
-            if (blobType == -2147483391 || blobType == 11)
+            if (blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_JL) || blobType == ConstantData.BT_JPG)
             {
-                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, 11);
+                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, ConstantData.BT_JPG);
             }                
-            else if (blobType == 12)
+            else if (blobType == ConstantData.BT_CPCL)
             {
-                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, 8);
+                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, ConstantData.BT_PDF);
             }
             else
             {
-                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, 2);
+                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, ConstantData.BT_TIF);
             }
 
             // A return of 0 or less means the page could not be written.
@@ -1614,37 +1614,37 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         private static bool ValidLoginStatus(int failReason)
         {
-            if (failReason == 1)
+            if (failReason == ConstantData.LC_INVALID_USERNAME)
             {
                 MessageBoxEx.ShowWarningMessage(MessageFactory.GetString("UserLogin_InvalidUserNamePassword"));
                 return false;
             }
-            else if (failReason == 2)
+            else if (failReason == ConstantData.LC_MAX_USERS_LOGGED_ON)
             {
                 MessageBoxEx.ShowWarningMessage(MessageFactory.GetString("UserLogin_LimitedConnection"));
                 return false;
             }
-            else if (failReason == 3)
+            else if (failReason == ConstantData.LC_NO_LOGON_LIST)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_NoDbArchiveAvailable"));
                 return false;
             }
-            else if (failReason == 4)
+            else if (failReason == ConstantData.LC_NO_USER_DATA)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_NoDbArchiveUserData"));
                 return false;
             }
-            else if (failReason == 5)
+            else if (failReason == ConstantData.LC_INVALID_ACCESS_LEVEL)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_InvalidAccessLevel"));
                 return false;
             }
-            else if (failReason == 6)
+            else if (failReason == ConstantData.LC_INVALID_ARGS)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_InvalidArguments"));
                 return false;
             }
-            else if (failReason == 7)
+            else if (failReason == ConstantData.LC_COMMS_ERROR)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_CommonicationsError"));
                 return false;
@@ -2076,15 +2076,15 @@ namespace DbArchiveIndexMgr.Presentation
             bool ret = false;
             switch (fieldType)
             {  
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 8:
-                case 13:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_FLOATING_POINT:
+                case ConstantData.FT_CURRENCY:
                     ret = true;
                     break;
                 default:
@@ -2103,27 +2103,27 @@ namespace DbArchiveIndexMgr.Presentation
             Type type = null;
             switch (fieldType)
             {  
-                case 9:
+                case ConstantData.FT_STRING:
                     type = typeof(string);
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 13:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_CURRENCY:
                     type = typeof(Double);
                     break;
-                case 12:
+                case ConstantData.FT_BLOB:
                     type = typeof(int);
                     break;
-                case 10:
-                case 11:
+                case ConstantData.FT_DATE:
+                case ConstantData.FT_TIME:
                     type = typeof(DateTime);
                     break;
-                case 8:
+                case ConstantData.FT_FLOATING_POINT:
                     type = typeof(Single);
                     break;
                 default:
