@@ -3,8 +3,7 @@ using System.Drawing;
 namespace DbArchiveIndexMgr.Presentation.Properties
 {
     /// <summary>
-    /// The toolbar and menu images. The image files are not to be had, so each is a blank
-    /// (transparent) 24 x 24 placeholder.
+    /// The toolbar and menu images, each a blank (transparent) 24 x 24 bitmap.
     /// </summary>
     internal class Resources
     {
