@@ -328,7 +328,7 @@ namespace DbArchiveIndexMgr.Presentation
         {            
             try
             {
-                string token = string.Empty;
+                string connected = string.Empty;
 
                 string _username = string.Empty;
                 string _password = string.Empty;
@@ -336,7 +336,7 @@ namespace DbArchiveIndexMgr.Presentation
                 string serverName = string.Empty;
                 int serverPort = 0;
 
-                int found = 0;
+                int fail = 0;
                 int sessionToken = 0;
                 bool useDefaultServer = false;
                 bool checkPassword = false;
@@ -357,10 +357,10 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //get the last server connected
-                token = SystemUtil.GetSettingString("Default Server", "Connected", "0");
+                connected = SystemUtil.GetSettingString("Default Server", "Connected", "0");
                 // A "Connected" value of 0 means no server has been connected yet, so the user is
                 // asked for a name and port.
-                if (!string.IsNullOrEmpty(token) && token.ToInt32() == 0)
+                if (!string.IsNullOrEmpty(connected) && connected.ToInt32() == 0)
                 {
                     if (!AcceptFirstConnection(ref _serverInfo))
                     {
@@ -445,9 +445,9 @@ namespace DbArchiveIndexMgr.Presentation
                     {
                         // If the first logon reports a failure, it is tried again once through
                         // UserSIDLogin before falling back to the main form without a connection.
-                        sessionToken = _serverBC.DbCSSIDLogon(_hServer, m_dblilogon.GetSID(), ref found);
+                        sessionToken = _serverBC.DbCSSIDLogon(_hServer, m_dblilogon.GetSID(), ref fail);
 
-                        if (!ValidLoginStatus(found))
+                        if (!ValidLoginStatus(fail))
                         {
                             if (!UserSIDLogin(_hServer, m_dblilogon.GetSID(), ref sessionToken))
                             {
