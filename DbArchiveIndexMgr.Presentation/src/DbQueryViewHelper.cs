@@ -47,7 +47,7 @@ namespace DbArchiveIndexMgr.Presentation
         public static bool _queryInProcess = false;
         public static bool _faxInProcess = false;
         public static bool _mailInProcess = false;
-        public static bool _frintInProcess = false;
+        public static bool _printInProcess = false;
         public static bool _tagExportInProcess = false;
         public static bool _saveAsInProcess = false;
         public static bool _pageSetupInProcess = false;
@@ -107,8 +107,8 @@ namespace DbArchiveIndexMgr.Presentation
 
         public static bool DbLIAuthenticationProcess()
         {
-            bool fown = false;
-            String screws = "";
+            bool connected = false;
+            String error = "";
 
             try
             {
@@ -124,20 +124,20 @@ namespace DbArchiveIndexMgr.Presentation
 
                 // An error text from the login service is shown as it is, under the "DbLogin
                 // Authenticate" title.
-                fown = m_dblilogon.Connect(serverName, serverPort, 1543, 0x40000303, ref screws);
+                connected = m_dblilogon.Connect(serverName, serverPort, 1543, 0x40000303, ref error);
 
-                if (!fown)
+                if (!connected)
                 {
-                    MessageBoxEx.ShowErrorMessage(screws, "DbLogin Authenticate");
+                    MessageBoxEx.ShowErrorMessage(error, "DbLogin Authenticate");
                     return false;
                 }
 
                 // An empty error text from GrantSession fails without a message.
-                if (!m_dblilogon.GrantSession(string.Empty, string.Empty, null, true, ref screws))
+                if (!m_dblilogon.GrantSession(string.Empty, string.Empty, null, true, ref error))
                 {
-                    if (screws != "")
+                    if (error != "")
                     {
-                        MessageBoxEx.ShowErrorMessage(screws, "DbLogin Authenticate");
+                        MessageBoxEx.ShowErrorMessage(error, "DbLogin Authenticate");
                     }
                     return false;
                 }
@@ -328,7 +328,7 @@ namespace DbArchiveIndexMgr.Presentation
         {            
             try
             {
-                string token = string.Empty;
+                string connected = string.Empty;
 
                 string _username = string.Empty;
                 string _password = string.Empty;
@@ -336,7 +336,7 @@ namespace DbArchiveIndexMgr.Presentation
                 string serverName = string.Empty;
                 int serverPort = 0;
 
-                int found = 0;
+                int fail = 0;
                 int sessionToken = 0;
                 bool useDefaultServer = false;
                 bool checkPassword = false;
@@ -357,10 +357,10 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //get the last server connected
-                token = SystemUtil.GetSettingString("Default Server", "Connected", "0");
+                connected = SystemUtil.GetSettingString("Default Server", "Connected", "0");
                 // A "Connected" value of 0 means no server has been connected yet, so the user is
                 // asked for a name and port.
-                if (!string.IsNullOrEmpty(token) && token.ToInt32() == 0)
+                if (!string.IsNullOrEmpty(connected) && connected.ToInt32() == 0)
                 {
                     if (!AcceptFirstConnection(ref _serverInfo))
                     {
@@ -445,9 +445,9 @@ namespace DbArchiveIndexMgr.Presentation
                     {
                         // If the first logon reports a failure, it is tried again once through
                         // UserSIDLogin before falling back to the main form without a connection.
-                        sessionToken = _serverBC.DbCSSIDLogon(_hServer, m_dblilogon.GetSID(), ref found);
+                        sessionToken = _serverBC.DbCSSIDLogon(_hServer, m_dblilogon.GetSID(), ref fail);
 
-                        if (!ValidLoginStatus(found))
+                        if (!ValidLoginStatus(fail))
                         {
                             if (!UserSIDLogin(_hServer, m_dblilogon.GetSID(), ref sessionToken))
                             {
@@ -757,7 +757,7 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //string field
-                if (field.FieldType == 9)
+                if (field.FieldType == ConstantData.FT_STRING)
                 {
                     new DocumentBC(_hServer).DbCSAddStringSearchRequestOperation(hDocumentType, request, fieldIndex, field);
                     fieldIndex++;
@@ -765,7 +765,7 @@ namespace DbArchiveIndexMgr.Presentation
                 }
 
                 //handle in range search case
-                if (field.QueryType == 10)
+                if (field.QueryType == (int)SearchOperations.SO_INRANGE)
                 {
                     ProcessInRangeSearch(hDocumentType, request, fieldIndex, field);
                 }
@@ -786,16 +786,15 @@ namespace DbArchiveIndexMgr.Presentation
             // field. The rest of the search is still built.
             switch (field.FieldType)
             {
-                case 13:
+                case ConstantData.FT_CURRENCY:
                     if (!field.Query.IsNumeric())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Currency_Search_Field"), field.FieldDisplayName));
                         return;
                     }
-                    int iField = Convert.ToInt32(field.Query);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, iField);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToInt32(field.Query));
                     break;
-                case 8:
+                case ConstantData.FT_FLOATING_POINT:
                     if (!field.Query.IsNumeric())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -803,14 +802,14 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToDouble(field.Query));
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 12:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_BLOB:
                     if (!field.Query.IsNumeric())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -818,7 +817,7 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, Convert.ToInt32(field.Query));
                     break;
-                case 10:
+                case ConstantData.FT_DATE:
                     if (!field.Query.IsDate())
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Date_Search_Field"), field.FieldDisplayName));
@@ -826,8 +825,7 @@ namespace DbArchiveIndexMgr.Presentation
                     }
                     _localServerBC = new ServerBC();
                     // A date query is sent as the server's integer date number, not as text.
-                    int dt = _localServerBC.GetDirectDate(Convert.ToDateTime(field.Query));
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, dt);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, bufSearchRequest, fieldIndex, field.QueryType, _localServerBC.GetDirectDate(Convert.ToDateTime(field.Query)));
                     break;
             };
         }
@@ -847,7 +845,7 @@ namespace DbArchiveIndexMgr.Presentation
 
             switch (field.FieldType)
             {
-                case 13:
+                case ConstantData.FT_CURRENCY:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Currency_Search_Field"), field.FieldDisplayName));
@@ -870,13 +868,13 @@ namespace DbArchiveIndexMgr.Presentation
                         iHighValue = tempVal;
                     }
 
-                    // A range becomes two operations on the same field: operation 5 with the low
-                    // bound and operation 3 with the high bound.
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, iLowValue);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, iHighValue);
+                    // A range becomes two operations on the same field: SO_GE with the low
+                    // bound and SO_LE with the high bound.
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, iLowValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, iHighValue);
 
                     break;
-                case 8:
+                case ConstantData.FT_FLOATING_POINT:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -896,17 +894,17 @@ namespace DbArchiveIndexMgr.Presentation
                         dHighValue = tempdVal;
                     }
 
-                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, dLowValue);
-                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, dHighValue);
+                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, dLowValue);
+                    new DocumentBC(_hServer).AddFloatSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, dHighValue);
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 12:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_BLOB:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Numeric_Search_Field"), field.FieldDisplayName));
@@ -927,10 +925,10 @@ namespace DbArchiveIndexMgr.Presentation
                         iHighValue = tempVal;
                     }
 
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, iLowValue);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, iHighValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, iLowValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, iHighValue);
                     break;
-                case 10:
+                case ConstantData.FT_DATE:
                     if (!ParseRangeSearch(field.Query, out sLowVal, out sHighVal))
                     {
                         MessageBoxEx.ShowWarningMessage(String.Format(MessageFactory.GetString("Illegal_Date_Search_Field"), field.FieldDisplayName));
@@ -947,8 +945,8 @@ namespace DbArchiveIndexMgr.Presentation
 
                     // Dates are compared as server date numbers, so the swap below orders them the
                     // same way the server does.
-                    iLowValue = new ServerBC().GetDirectDate(Convert.ToDateTime(dateVal1));
-                    iHighValue = new ServerBC().GetDirectDate(Convert.ToDateTime(dateVal2));
+                    iLowValue = new ServerBC().GetDirectDate(dateVal1);
+                    iHighValue = new ServerBC().GetDirectDate(dateVal2);
                     if (iLowValue > iHighValue)
                     {
                         int tempdtVal = iLowValue;
@@ -956,8 +954,8 @@ namespace DbArchiveIndexMgr.Presentation
                         iHighValue = tempdtVal;
                     }
 
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 5, iLowValue);
-                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, 3, iHighValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_GE, iLowValue);
+                    new DocumentBC(_hServer).AddIntSearchRequestOperation(hDocumentType, searchRequest, fieldIndex, (int)SearchOperations.SO_LE, iHighValue);
 
                     break;
             }
@@ -1004,29 +1002,29 @@ namespace DbArchiveIndexMgr.Presentation
             // 10, 12 and any type from 1000 up open in the embedded viewer when the
             // "Display/Container" setting is true, and otherwise in the external program for the
             // file type.
-            if (_blobType == -2147483393 ||
-                _blobType == -2147483391 ||
-                _blobType == 1 ||
-                _blobType == 2 ||
-                _blobType == 11 ||
-                _blobType == 4 ||
-                _blobType == -2147483392 ||
-                _blobType == -2147483644)
+            if (_blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_DL) ||
+                _blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_JL) ||
+                _blobType == ConstantData.BT_PCL ||
+                _blobType == ConstantData.BT_TIF ||
+                _blobType == ConstantData.BT_JPG ||
+                _blobType == ConstantData.BT_FAX ||
+                _blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_FL) ||
+                _blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_FAX))
             {
                 OpenImageViewerWithDocument(server, selectedDocType, selectedDoc, _blobType);
                 return;
             }
 
-            if (_blobType == 3)
+            if (_blobType == ConstantData.BT_TEXT)
             {
                 OpenTextAnalysingViewer(selectedDocType, selectedDoc, _blobType);
                 return;
             }
 
-            if (_blobType == 8 ||
-                _blobType == 12 ||
-                _blobType == 10 ||
-                _blobType == 9)
+            if (_blobType == ConstantData.BT_PDF ||
+                _blobType == ConstantData.BT_CPCL ||
+                _blobType == ConstantData.BT_XML ||
+                _blobType == ConstantData.BT_HTML)
                 {
                     if (_viewMode)
                     {//embedded viewer 
@@ -1086,9 +1084,9 @@ namespace DbArchiveIndexMgr.Presentation
                 // Type 12 blobs are converted to type 8 first. A return of 0 means no pages and -1
                 // means the blob could not be read. Both end in the error message shown in the
                 // catch.
-                if (blobType == 12)
+                if (blobType == ConstantData.BT_CPCL)
                 {
-                    _returnCode = _docBC.ConvertBlob(server, selectedDoc.HBlob, 8, 0);
+                    _returnCode = _docBC.ConvertBlob(server, selectedDoc.HBlob, ConstantData.BT_PDF, 0);
 
                     if (_returnCode <= 0)
                     {
@@ -1109,13 +1107,13 @@ namespace DbArchiveIndexMgr.Presentation
 
                 // Types 8 and 12 open as PDF, 9 as HTML and 10 as XML. Types from 1000 up get
                 // their extension from the server's MIME list.
-                if (blobType == 8 || blobType == 12)
+                if (blobType == ConstantData.BT_PDF || blobType == ConstantData.BT_CPCL)
                     extension = ".pdf";
-                else if (blobType == 9)
+                else if (blobType == ConstantData.BT_HTML)
                     extension = ".html";
-                else if (blobType == 10)
+                else if (blobType == ConstantData.BT_XML)
                     extension = ".xml";
-                else if (blobType == 3)
+                else if (blobType == ConstantData.BT_TEXT)
                     extension = ".txt";
                 else if (blobType >= 1000)
                 {
@@ -1134,7 +1132,7 @@ namespace DbArchiveIndexMgr.Presentation
                 //get local file name
                 _localBlobFile = GlobalUtil.GetBlobFileName(_localBlobDir, selectedDoc.HBlob, extension);
 
-                if (blobType == 12)
+                if (blobType == ConstantData.BT_CPCL)
                 {
                     if (!GrabFile(server, selectedDoc.HBlob, blobType, _localBlobFile, _localBlobDir))
                     {
@@ -1146,7 +1144,7 @@ namespace DbArchiveIndexMgr.Presentation
                     throw new Exception(MessageFactory.GetString("Unable_Get_Document"));
                 }
 
-                n_rtnValue = new ServerBC().ShellExecute(0, "open", _localBlobFile, 0, "", 5);
+                n_rtnValue = new ServerBC().ShellExecute(0, "open", _localBlobFile, 0, "", ConstantData.SW_SHOW);
                 // ShellExecute returns a value above 32 on success. Values of 32 or less are
                 // errors.
                 if (n_rtnValue <= 32)
@@ -1182,17 +1180,17 @@ namespace DbArchiveIndexMgr.Presentation
 
             // The blob type decides which page format the blob is converted to before it is
             // written to the file.
-            if (blobType == -2147483391 || blobType == 11)
+            if (blobType == (ConstantData.BT_CONTAINER | ConstantData.BT_JL) || blobType == ConstantData.BT_JPG)
             {
-                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, 11);
+                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, ConstantData.BT_JPG);
             }                
-            else if (blobType == 12)
+            else if (blobType == ConstantData.BT_CPCL)
             {
-                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, 8);
+                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, ConstantData.BT_PDF);
             }
             else
             {
-                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, 2);
+                _returnCode = _docBC.GetConvertedBlobPage(server, blobHandle, longFileName, 0, ConstantData.BT_TIF);
             }
 
             // A return of 0 or less means the page could not be written.
@@ -1350,7 +1348,7 @@ namespace DbArchiveIndexMgr.Presentation
             tagBlock.AppendLine(currentDocumentType.DocumentTypeName);
             for (int i = 0; i < currentDocumentType.Fields.Count; i++)
             {
-                fieldName = ((Field)currentDocumentType.Fields[i]).FieldName;
+                fieldName = currentDocumentType.Fields[i].FieldName;
                 if (fieldName != "FTS")
                 {
                     fieldValue = selectedDocument.FieldValues[i].Value;
@@ -1362,7 +1360,7 @@ namespace DbArchiveIndexMgr.Presentation
 
         private static int GetBlobMineList(int server, string cacheName, StringBuilder err)
         {
-            int ursLength;
+            int returnCode;
 
             // An empty cache name always asks the server. Otherwise an existing cache file is
             // read, with the server as fallback when the read fails. When there is no file, the
@@ -1375,8 +1373,8 @@ namespace DbArchiveIndexMgr.Presentation
             {
                 if (File.Exists(cacheName))
                 {                    
-                    ursLength = _serverBC.EReadMineArrayFile(cacheName);
-                    if (ursLength < 0)
+                    returnCode = _serverBC.EReadMineArrayFile(cacheName);
+                    if (returnCode < 0)
                     {
                         return _serverBC.GetBlobMineArray(server, err);
                     }
@@ -1384,13 +1382,13 @@ namespace DbArchiveIndexMgr.Presentation
                 }
                 else
                 {                    
-                    ursLength = _serverBC.GetBlobMineArray(server, err);
-                    if (ursLength > 0)
+                    returnCode = _serverBC.GetBlobMineArray(server, err);
+                    if (returnCode > 0)
                     {
                         _serverBC.EWriteMineArrayFile(cacheName, err);
                     }
                 }
-                return ursLength;
+                return returnCode;
             }
         }
 
@@ -1616,37 +1614,37 @@ namespace DbArchiveIndexMgr.Presentation
         /// </summary>
         private static bool ValidLoginStatus(int failReason)
         {
-            if (failReason == 1)
+            if (failReason == ConstantData.LC_INVALID_USERNAME)
             {
                 MessageBoxEx.ShowWarningMessage(MessageFactory.GetString("UserLogin_InvalidUserNamePassword"));
                 return false;
             }
-            else if (failReason == 2)
+            else if (failReason == ConstantData.LC_MAX_USERS_LOGGED_ON)
             {
                 MessageBoxEx.ShowWarningMessage(MessageFactory.GetString("UserLogin_LimitedConnection"));
                 return false;
             }
-            else if (failReason == 3)
+            else if (failReason == ConstantData.LC_NO_LOGON_LIST)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_NoDbArchiveAvailable"));
                 return false;
             }
-            else if (failReason == 4)
+            else if (failReason == ConstantData.LC_NO_USER_DATA)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_NoDbArchiveUserData"));
                 return false;
             }
-            else if (failReason == 5)
+            else if (failReason == ConstantData.LC_INVALID_ACCESS_LEVEL)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_InvalidAccessLevel"));
                 return false;
             }
-            else if (failReason == 6)
+            else if (failReason == ConstantData.LC_INVALID_ARGS)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_InvalidArguments"));
                 return false;
             }
-            else if (failReason == 7)
+            else if (failReason == ConstantData.LC_COMMS_ERROR)
             {
                 MessageBoxEx.ShowErrorMessage(MessageFactory.GetString("UserLogin_CommonicationsError"));
                 return false;
@@ -1673,7 +1671,7 @@ namespace DbArchiveIndexMgr.Presentation
             string docTypeName = string.Empty;
             string fieldName = string.Empty;
             string queryString = string.Empty;
-            int tagQueryts = 0;
+            int tagQueryResult = 0;
 
             GetQueryParametersCollection(args, ref fieldNames, ref fieldOPs, ref fieldValues);
             GetQueryParametersSingle(args, ref docTypeName, ref fieldName, ref queryString);
@@ -1693,9 +1691,9 @@ namespace DbArchiveIndexMgr.Presentation
             }
             else if (fieldNames.Count > 0)
             {
-                tagQueryts = TagQueryFunctionality(_hServer, docTypeName, fieldNames, fieldOPs, fieldValues);
+                tagQueryResult = TagQueryFunctionality(_hServer, docTypeName, fieldNames, fieldOPs, fieldValues);
 
-                switch (tagQueryts)
+                switch (tagQueryResult)
                 {
                     case -2: //no search fields given
                         if (!DocTypeQueryFunctionality(_hServer, docTypeName))
@@ -1843,10 +1841,10 @@ namespace DbArchiveIndexMgr.Presentation
             StringBuilder msg = new StringBuilder(256);
 
             StringBuilder ext = new StringBuilder(32);
-            int x = 0;
+            int extIdx = 0;
 
             StringBuilder mn = new StringBuilder(32);
-            int i = 0;
+            int mineIdx = 0;
             int tpos = 0;
 
             r = GetBlobMineList(_hServer, string.Empty, msg);
@@ -1860,9 +1858,9 @@ namespace DbArchiveIndexMgr.Presentation
                 err = MessageFactory.GetString("Mine_Entry_Not_Found");
             }
 
-            x = _serverBC.GetExtnFromBlobType(blobType, ext);
+            extIdx = _serverBC.GetExtnFromBlobType(blobType, ext);
 
-            if (x == -1)
+            if (extIdx == -1)
             {
                 err = MessageFactory.GetString("Mine_Entry_Not_For_Selected_Blob");
             }
@@ -1878,15 +1876,15 @@ namespace DbArchiveIndexMgr.Presentation
                 extn = ext.ToString();
             }
 
-            i = _serverBC.GetBMSName(x, mn);
+            mineIdx = _serverBC.GetBMSName(extIdx, mn);
 
 
-            if (i <= 0)
+            if (mineIdx <= 0)
             {
                 err = MessageFactory.GetString("Mine_Unable_Detemine");
             }
 
-            mine = mn.ToString().Substring(0, Math.Max(i, 0));
+            mine = mn.ToString().Substring(0, Math.Max(mineIdx, 0));
 
             if (extn.ToUpper() == ".JFIF")
             {
@@ -1902,19 +1900,19 @@ namespace DbArchiveIndexMgr.Presentation
         /// Starts a new instance of this program (under the same runtime host, if any) and returns
         /// its slot once it has registered it; "" when it does not within 30 seconds.
         /// </summary>
-        private static string LoadDbQueryInstance(string slogRegName,DBQuery.BusinessEntity.Server serverInfo, string oldSlotRegName)
+        private static string LoadDbQueryInstance(string slotRegName,DBQuery.BusinessEntity.Server serverInfo, string oldSlotRegName)
         {                        
             string host = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             System.Diagnostics.ProcessStartInfo start = host == Application.ExecutablePath
                 ? new System.Diagnostics.ProcessStartInfo(host) : new System.Diagnostics.ProcessStartInfo(host, "\"" + Application.ExecutablePath + "\"");
             start.UseShellExecute = false;
             System.Diagnostics.Process instance = System.Diagnostics.Process.Start(start);
-            for (int wait = 0; wait < 300 && string.IsNullOrEmpty(slogRegName) && !instance.HasExited; wait++)
+            for (int wait = 0; wait < 300 && string.IsNullOrEmpty(slotRegName) && !instance.HasExited; wait++)
             {
                 System.Threading.Thread.Sleep(100);
-                slogRegName = _serverBC.InstanceSlotOf(instance.Id);
+                slotRegName = _serverBC.InstanceSlotOf(instance.Id);
             }
-            return slogRegName;
+            return slotRegName;
         }
 
         /// <summary>
@@ -2071,22 +2069,22 @@ namespace DbArchiveIndexMgr.Presentation
         }
 
         /// <summary>
-        /// Query types 1 to 8 and 13 count as numeric. Dates, strings and type 12 do not.
+        /// Field types 1 to 8 and 13 count as numeric. Dates, strings and type 12 do not.
         /// </summary>
-        public static bool IsNumericType(int queryType)
+        public static bool IsNumericType(int fieldType)
         {
             bool ret = false;
-            switch (queryType)
+            switch (fieldType)
             {  
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 8:
-                case 13:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_FLOATING_POINT:
+                case ConstantData.FT_CURRENCY:
                     ret = true;
                     break;
                 default:
@@ -2100,32 +2098,32 @@ namespace DbArchiveIndexMgr.Presentation
         /// Integer-like types are shown as Double, type 12 as int, 10 and 11 as DateTime and 8 as
         /// Single. Anything else is string.
         /// </summary>
-        public static Type MapFieldToType(int queryType)
+        public static Type MapFieldToType(int fieldType)
         {
             Type type = null;
-            switch (queryType)
+            switch (fieldType)
             {  
-                case 9:
+                case ConstantData.FT_STRING:
                     type = typeof(string);
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 13:
+                case ConstantData.FT_INTEGER:
+                case ConstantData.FT_INT32:
+                case ConstantData.FT_INT16:
+                case ConstantData.FT_INT8:
+                case ConstantData.FT_BYTE:
+                case ConstantData.FT_WORD:
+                case ConstantData.FT_DWORD:
+                case ConstantData.FT_CURRENCY:
                     type = typeof(Double);
                     break;
-                case 12:
+                case ConstantData.FT_BLOB:
                     type = typeof(int);
                     break;
-                case 10:
-                case 11:
+                case ConstantData.FT_DATE:
+                case ConstantData.FT_TIME:
                     type = typeof(DateTime);
                     break;
-                case 8:
+                case ConstantData.FT_FLOATING_POINT:
                     type = typeof(Single);
                     break;
                 default:
@@ -2152,9 +2150,7 @@ namespace DbArchiveIndexMgr.Presentation
             //Check if the fieldName is valid (exists before the field is chanaged in the grid)
             int rfs = RfsFromName(docTypeName);
 
-            string result = _serverBC.TestFieldValidExNew(rfs, position, value, true); 
-
-            return result;
+            return _serverBC.TestFieldValidExNew(rfs, position, value, true);
         }
 
         public static int RfsFromName(string dn)
