@@ -1241,7 +1241,7 @@ namespace DbArchiveIndexMgr.Presentation
             StringBuilder _mine = new StringBuilder(32);
 
             int _mineIdx = 0;
-            int extnLenght = 0;
+            int extnLength = 0;
 
             // A negative count is an access error. Zero means the server has no MIME entries.
             _returnCode = GetBlobMineList(server, string.Empty, _mimeBuf);
@@ -1263,11 +1263,11 @@ namespace DbArchiveIndexMgr.Presentation
 
             // The extension buffer is filled like a C string and is cut at the first null
             // character. With no null, or a null at index 0, the whole buffer is kept.
-            extnLenght = _extn.ToString().IndexOf(Convert.ToChar(0).ToString());
+            extnLength = _extn.ToString().IndexOf(Convert.ToChar(0).ToString());
 
-            if (extnLenght > 0)
+            if (extnLength > 0)
             {
-                extn = _extn.ToString().Substring(0, extnLenght);
+                extn = _extn.ToString().Substring(0, extnLength);
             }
             else
             {
@@ -1392,11 +1392,11 @@ namespace DbArchiveIndexMgr.Presentation
             }
         }
 
-        private static bool ExtractServerPortFromCmdLine(CommandLineArgs cmdLineAgrs, ref string serverName, ref int serverPort)
+        private static bool ExtractServerPortFromCmdLine(CommandLineArgs cmdLineArgs, ref string serverName, ref int serverPort)
         {
             string serverPortStr = string.Empty;
 
-            cmdLineAgrs.ExtractServerPortFromCmdLine(ref serverName, ref serverPortStr);
+            cmdLineArgs.ExtractServerPortFromCmdLine(ref serverName, ref serverPortStr);
 
             //Get the default server properties from registry
             DBQuery.BusinessEntity.Server serverInfo = _serverBC.GetDefaultServer();

@@ -284,11 +284,11 @@ namespace DbArchiveIndexMgr.Presentation
                 // otherwise the dialog starts from its own defaults.
                 if (this.temp_server != string.Empty && this.temp_port != string.Empty)
                 {
-                    inputForm.SetOrginalInputValue(this.temp_server, this.temp_port);
+                    inputForm.SetOriginalInputValue(this.temp_server, this.temp_port);
                 }
                 else
                 {
-                    inputForm.SetOrginalInputValue();
+                    inputForm.SetOriginalInputValue();
                 }
 
                 inputForm.ShowDialog();

@@ -17,8 +17,8 @@ namespace DbArchiveIndexMgr.Presentation
         private readonly TextBox _input2 = new TextBox();
         private readonly Button _ok = new Button();
         private readonly Button _cancel = new Button();
-        private string _orginal1 = string.Empty;
-        private string _orginal2 = string.Empty;
+        private string _original1 = string.Empty;
+        private string _original2 = string.Empty;
         private bool _okProcess;
 
         public SettingsInputForm()
@@ -88,19 +88,19 @@ namespace DbArchiveIndexMgr.Presentation
         /// <summary>
         /// Takes the entries' current texts as the values the dialog opens with.
         /// </summary>
-        public void SetOrginalInputValue()
+        public void SetOriginalInputValue()
         {
-            SetOrginalInputValue(_input1.Text, _input2.Text);
+            SetOriginalInputValue(_input1.Text, _input2.Text);
         }
 
         /// <summary>
         /// Fills the entries with the given values and takes them as the values the dialog opens
         /// with.
         /// </summary>
-        public void SetOrginalInputValue(string input1, string input2)
+        public void SetOriginalInputValue(string input1, string input2)
         {
-            _input1.Text = _orginal1 = input1;
-            _input2.Text = _orginal2 = input2;
+            _input1.Text = _original1 = input1;
+            _input2.Text = _original2 = input2;
         }
 
         private void Ok_Click(object sender, EventArgs e)
@@ -113,8 +113,8 @@ namespace DbArchiveIndexMgr.Presentation
         {
             if (!_okProcess)
             {
-                _input1.Text = _orginal1;
-                _input2.Text = _orginal2;
+                _input1.Text = _original1;
+                _input2.Text = _original2;
             }
             base.OnFormClosed(e);
         }
