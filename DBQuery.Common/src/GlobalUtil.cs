@@ -361,7 +361,8 @@ namespace DBQuery.Common
         {
             // Tells the Win32 call the buffer holds 256 characters, so shortPath must have room
             // for at least that many.
-            Win32Lib.GetShortPathName(longPath, shortPath, 256);
+            uint nBufferLength = 256;
+            Win32Lib.GetShortPathName(longPath, shortPath, nBufferLength);
 
             return shortPath.ToString() ;
         }
